@@ -1,0 +1,32 @@
+using UnityEngine; 
+
+public class CheatScript : MonoBehaviour 
+{
+    private long pMachineTime;
+    private float pLocalTime;
+
+	void Start () 
+    {
+        pMachineTime = System.DateTime.Now.Ticks;
+        pLocalTime = Time.time;
+        InvokeRepeating("CheckCheat",0.01f,5f);
+	}
+
+    private void CheckCheat()
+    {
+        // Ticks are 100 ns, so dividing by 10000 gives milliseconds to compare with game time
+        // scaled to ms.
+        float vMachineEla = (System.DateTime.Now.Ticks - pMachineTime)/10000;
+        float vLocalEla = (Time.time - pLocalTime) * 1000f;
+
+        // If game time runs over 40% faster than wall time during a 5-second window, the player is
+        // sent away.
+        if(vLocalEla > vMachineEla * 1.4f)
+        {
+            Application.OpenURL("http://www.portal.example/games.php");
+        }
+
+        pLocalTime = Time.time;
+        pMachineTime = System.DateTime.Now.Ticks;
+    }
+}
