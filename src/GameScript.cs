@@ -271,7 +271,7 @@ public class GameScript : MonoBehaviour {
 
 		GameObject aGoodyPrefab = gGoodyPrefabs[speciesNum];
 		GameObject aGoody = (GameObject)Instantiate(aGoodyPrefab, GoodyScript.gPos, Quaternion.identity);
-		gGoody = (GoodyScript)aGoody.GetComponent("goodyScript");
+		gGoody = (GoodyScript)aGoody.GetComponent("GoodyScript");
 	}
 
 	void BuildTheRest()
