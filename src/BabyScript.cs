@@ -487,6 +487,7 @@ public class BabyScript : MonoBehaviour
         pTarPos = MUSScript.StringToVector3((string)nData["px"],(string)nData["py"],(string)nData["pz"]);
         pTarRot = MUSScript.StringToVector3(string.Empty + nData["rx"],string.Empty + nData["ry"],string.Empty + nData["rz"]);
         pSpecies = (string)nData["species"];
+        pBabyType = GameScript.gBabyTypes[GameScript.GetSpeciesNum(pSpecies)];
         pHitFloor = (bool)nData["hitfloor"];
         pHunger = MUSScript.StringToFloat((string)nData["hunger"]);
         pChildhood = MUSScript.StringToFloat((string)nData["childhood"]);

@@ -37,3 +37,25 @@ public static class Play
 		Do("click singleplay", "click " + land, "wait 1");
 	}
 }
+
+public static class World
+{
+	public static AIPlayerScript Animal(string species, bool gender)
+	{
+		foreach (PlayerScript p in PlayerScript.gPlayers) if (p.pSpecies == species && p.pGender == gender) return (AIPlayerScript)p;
+		return null;
+	}
+
+	// Puts an animal on the ground just in front of the player's creature.
+	public static AIPlayerScript Before(string species, bool gender, float ahead)
+	{
+		AIPlayerScript a = Animal(species, gender);
+		a.transform.position = a.pPos = GoodyScript.gPos + GoodyScript.gFacing * ahead;
+		return a;
+	}
+
+	public static void Goody(Vector3 pos)
+	{
+		GoodyScript.gThis.transform.position = GoodyScript.gPos = pos;
+	}
+}
