@@ -1,6 +1,7 @@
 // The console program that stands in for Unity's player: it runs the frames, takes typed
 // commands on stdin and prints what the screen shows.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
@@ -133,11 +134,19 @@ public static class Player
 	{
 		Boot();
 		Console.Write(Show());
-		string line;
-		while ((line = Console.ReadLine()) != null)
+		// The game runs on while the player waits for the next command, as Unity's player does.
+		BlockingCollection<string> lines = new BlockingCollection<string>();
+		new Thread(() =>
 		{
-			if (!Do(line)) break;
-			Console.Write(Show());
+			string l;
+			while ((l = Console.ReadLine()) != null) lines.Add(l);
+			lines.CompleteAdding();
+		}) { IsBackground = true }.Start();
+		while (!lines.IsCompleted)
+		{
+			if (!lines.TryTake(out string line)) Frames(gStep);
+			else if (!Do(line)) break;
+			else Console.Write(Show());
 		}
 	}
 }

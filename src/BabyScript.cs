@@ -542,6 +542,7 @@ public class BabyScript : MonoBehaviour
             Hashtable vData = new Hashtable();
             vData.Add("mumid",pMumID);
             vData.Add("dadid",pDadID);
+            vData.Add("recipient",pID);
             // Other clients learn of the rearing through this message; locally the object is
             // removed at once.
             MUSScript.SubmitRearBaby(vData);

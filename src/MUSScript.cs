@@ -211,9 +211,11 @@ public static void SubmitGrass(int nGrass){
 }
 
 public static void SubmitMeat(Hashtable nData){
+	Peer.OpRaiseEvent(MEAT,nData, reliable);
 }
 
 public static void SubmitAboutMe(){
+	MeatScript.SubmitAllMeats();
 }
 
 	public static void leaveroom(){
