@@ -2,6 +2,7 @@
 // the game's own classes with as few objects as the scripts need, and blank placeholder art.
 using System;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Scenes
 {
@@ -97,8 +98,20 @@ public static class Scenes
 		meat.AddComponent<MeshRenderer>();
 		Named(Prefab(meat), "Prefabs/Meat");
 		gGrassMat = new Material();
-		gDetailPrefabs = new GameObject[gDetails.Length];
+		gDetailPrefabs = new GameObject[gDetails.Length + 1];
 		for (int i = 0; i < gDetails.Length; i++) gDetailPrefabs[i] = Prefab(Detail(gDetails[i]));
+		gDetailPrefabs[gDetails.Length] = Prefab(Tree());
+	}
+
+	static GameObject Tree()
+	{
+		GameObject tree = Make("tree");
+		Make("model", tree.transform).AddComponent<MeshRenderer>();
+		GameObject poster = Make("poster", tree.transform);
+		poster.AddComponent<MeshRenderer>();
+		poster.AddComponent<PosterScript>();
+		tree.AddComponent<TreePoster>();
+		return tree;
 	}
 
 	static GameObject Detail(string kind)
@@ -181,19 +194,17 @@ public static class Scenes
 		for (int i = 0; i < 90; i++)
 		{
 			Vector3 p = i < near.Length / 2 ? new Vector3(near[2 * i], 0, near[2 * i + 1]) : new Vector3(r.Next(-400, 400), 0, r.Next(-400, 400));
-			Detail(gDetails[i % 3]).transform.position = p;
+			// Details are named by their DetailPlacer prefab index, as the placer names and saves them.
+			GameObject d = Object.Instantiate(gDetailPrefabs[i % 3], p, Quaternion.identity) as GameObject;
+			d.name = "" + (i % 3);
 		}
 		GameObject trees = Make("Trees");
 		trees.AddComponent<MassTreePosterScript>();
 		for (int i = 0; i < 8; i++)
 		{
-			GameObject tree = Make("tree");
-			Make("model", tree.transform).AddComponent<MeshRenderer>();
-			GameObject poster = Make("poster", tree.transform);
-			poster.AddComponent<MeshRenderer>();
-			poster.AddComponent<PosterScript>();
-			tree.AddComponent<TreePoster>();
-			tree.transform.position = new Vector3(i == 0 ? -15 : r.Next(-400, 400), 0, i == 0 ? 10 : r.Next(-400, 400));
+			Vector3 p = new Vector3(i == 0 ? -15 : r.Next(-400, 400), 0, i == 0 ? 10 : r.Next(-400, 400));
+			GameObject tree = Object.Instantiate(gDetailPrefabs[gDetails.Length], p, Quaternion.identity) as GameObject;
+			tree.name = "" + gDetails.Length;
 			tree.transform.parent = trees.transform;
 		}
 		DetailScript.PinDetails();
@@ -214,6 +225,12 @@ public static class Scenes
 		pe.pGravity = -1; pe.pGrowthRate = 0.3f; pe.pStartSize = 0.5f;
 		pe.pParticlePrefabs = new GameObject[] {gParticle};
 		emitter.transform.position = new Vector3(-10, Ground(-10, 12) + 1, 12);
+
+		GameObject drop = Make("drop");
+		DropScript dr = drop.AddComponent<DropScript>();
+		dr.pGravity = 10; dr.pLifeTime = 3; dr.pStartSize = 0.2f; dr.pIsLit = true;
+		drop.AddComponent<MeshRenderer>();
+		drop.transform.position = new Vector3(2, Ground(2, 6) + 8, 6);
 
 		if (name == "Forest") Night(); else Day(cam);
 	}

@@ -193,6 +193,7 @@ public class GameScript : MonoBehaviour {
 
 	public static bool WriteTextFile(string nData, string nAddress)
 	{
+		System.IO.File.WriteAllText(nAddress, nData);
 		return true;
 
 	}
@@ -202,6 +203,7 @@ public class GameScript : MonoBehaviour {
 		byte[] fileBytes = nTex.EncodeToPNG();
 		if(fileBytes != null)
 		{
+			System.IO.File.WriteAllBytes(nAddress, fileBytes);
 		}
 		return true;
 	}

@@ -14,7 +14,7 @@ public class MyTree : MonoBehaviour {
 		MyTree[] pTrees = (MyTree[])FindObjectsOfType(typeof(MyTree));
 		
 		foreach (MyTree pTree in pTrees) {
-			Vector3 pFire = pTree.transform.position + new Vector3(0,0,1000);
+			Vector3 pFire = pTree.transform.position + new Vector3(0,1000,0);
 			RaycastHit pHit;
 			Physics.Raycast(pFire,new Vector3(0,-1,0),out pHit,2000);
 			if (pHit.collider != null) {
