@@ -109,8 +109,11 @@ public static class Player
 			string t = i.ToString();
 			if (t.Trim() != "") s.AppendLine(t.TrimEnd());
 		}
-		s.AppendLine("view:");
 		Camera[] cams = Camera.allCameras;
+		Light sun = null;
+		foreach (GameObject go in Engine.all.ToArray()) if (sun == null && go.activeInHierarchy) sun = go.Get<Light>();
+		// The light and fog stand for the colours of the 3D picture.
+		s.AppendLine(sun == null ? "view:" : "view: light " + sun.intensity.ToString("0.00") + " " + sun.color + " fog " + RenderSettings.fogColor);
 		if (cams.Length == 0) return s.ToString();
 		Transform cam = cams[0].transform;
 		List<KeyValuePair<float, string>> seen = new List<KeyValuePair<float, string>>();
