@@ -121,7 +121,7 @@ public static class Player
 		{
 			Renderer r = go.Get<Renderer>();
 			if (r == null || !r.on || !go.activeInHierarchy) continue;
-			Vector3 v = cam.rotation.Inverse() * (go.transform.position - cam.position);
+			Vector3 v = Quaternion.Apply(cam.rotation.Inverse(), go.transform.position - cam.position);
 			float d = v.magnitude;
 			if (d > 100 || v.z <= 0) continue;
 			GameObject named = go.name == "model" && go.transform.parent != null ? go.transform.parent.gameObject : go;

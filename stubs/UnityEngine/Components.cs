@@ -26,7 +26,7 @@ namespace UnityEngine
 
 		public Vector3 WorldToScreenPoint(Vector3 p)
 		{
-			Vector3 v = transform.rotation.Inverse() * (p - transform.position);
+			Vector3 v = Quaternion.Apply(transform.rotation.Inverse(), p - transform.position);
 			float f = Focal();
 			return new Vector3(Screen.width / 2f + v.x / v.z * f, Screen.height / 2f + v.y / v.z * f, v.z);
 		}
@@ -34,7 +34,7 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 s)
 		{
 			Vector3 v = new Vector3(s.x - Screen.width / 2f, s.y - Screen.height / 2f, Focal());
-			return new Ray(transform.position, transform.rotation * v);
+			return new Ray(transform.position, Quaternion.Apply(transform.rotation, v));
 		}
 	}
 
@@ -216,7 +216,7 @@ namespace UnityEngine
 			Transform t = mc.transform;
 			Quaternion inv = t.rotation.Inverse();
 			Vector3 s = t.lossyScale;
-			Vector3 o = inv * (ray.origin - t.position), d = inv * ray.direction;
+			Vector3 o = Quaternion.Apply(inv, ray.origin - t.position), d = Quaternion.Apply(inv, ray.direction);
 			o = new Vector3(o.x / s.x, o.y / s.y, o.z / s.z);
 			d = new Vector3(d.x / s.x, d.y / s.y, d.z / s.z);
 			Mesh m = mc.sharedMesh;
@@ -238,7 +238,7 @@ namespace UnityEngine
 				float k = Vector3.Dot(e2, qv) / det;
 				if (k < 0) continue;
 				Vector3 local = o + d * k;
-				Vector3 world = t.position + t.rotation * Vector3.Scale(s, local);
+				Vector3 world = t.position + Quaternion.Apply(t.rotation, Vector3.Scale(s, local));
 				float dist = (world - ray.origin).magnitude;
 				if (dist > best) continue;
 				best = dist;

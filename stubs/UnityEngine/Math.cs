@@ -66,14 +66,14 @@ namespace UnityEngine
 		// Unity's order: z, then x, then y, about the world axes.
 		public static Quaternion Euler(Vector3 e)
 		{
-			return Axis(Vector3.up, e.y) * Axis(Vector3.right, e.x) * Axis(Vector3.forward, e.z);
+			return Mul(Mul(Axis(Vector3.up, e.y), Axis(Vector3.right, e.x)), Axis(Vector3.forward, e.z));
 		}
 
 		public Vector3 eulerAngles
 		{
 			get
 			{
-				Vector3 r = this * Vector3.right, u = this * Vector3.up, f = this * Vector3.forward;
+				Vector3 r = Apply(this, Vector3.right), u = Apply(this, Vector3.up), f = Apply(this, Vector3.forward);
 				float m12 = f.y, ex, ey, ez;
 				if (Math.Abs(m12) > 0.99999f)
 				{
@@ -95,7 +95,7 @@ namespace UnityEngine
 
 		internal Quaternion Inverse() { return new Quaternion(-x, -y, -z, w); }
 
-		public static Quaternion operator *(Quaternion a, Quaternion b)
+		internal static Quaternion Mul(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(
 				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -104,7 +104,7 @@ namespace UnityEngine
 				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 		}
 
-		public static Vector3 operator *(Quaternion q, Vector3 v)
+		internal static Vector3 Apply(Quaternion q, Vector3 v)
 		{
 			Vector3 u = new Vector3(q.x, q.y, q.z);
 			Vector3 t = Vector3.Cross(u, v) * 2;

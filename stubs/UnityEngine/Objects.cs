@@ -149,18 +149,18 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get { return par == null ? lp : par.position + par.rotation * Vector3.Scale(par.lossyScale, lp); }
+			get { return par == null ? lp : par.position + Quaternion.Apply(par.rotation, Vector3.Scale(par.lossyScale, lp)); }
 			set
 			{
 				if (par == null) { lp = value; return; }
-				Vector3 s = par.lossyScale, v = par.rotation.Inverse() * (value - par.position);
+				Vector3 s = par.lossyScale, v = Quaternion.Apply(par.rotation.Inverse(), value - par.position);
 				lp = new Vector3(v.x / s.x, v.y / s.y, v.z / s.z);
 			}
 		}
 		public Quaternion rotation
 		{
-			get { return par == null ? lr : par.rotation * lr; }
-			set { lr = par == null ? value : par.rotation.Inverse() * value; }
+			get { return par == null ? lr : Quaternion.Mul(par.rotation, lr); }
+			set { lr = par == null ? value : Quaternion.Mul(par.rotation.Inverse(), value); }
 		}
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Vector3 localPosition { internal get { return lp; } set { lp = value; } }
@@ -179,9 +179,9 @@ namespace UnityEngine
 				rotation = r;
 			}
 		}
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 forward { get { return Quaternion.Apply(rotation, Vector3.forward); } }
+		public Vector3 up { get { return Quaternion.Apply(rotation, Vector3.up); } }
+		public Vector3 right { get { return Quaternion.Apply(rotation, Vector3.right); } }
 		public int childCount { get { return kids.Count; } }
 		public Transform GetChild(int i) { return kids[i]; }
 		public Transform FindChild(string n)
@@ -189,7 +189,7 @@ namespace UnityEngine
 			foreach (Transform k in kids) if (k.go.name == n) return k;
 			return null;
 		}
-		public void Rotate(Vector3 euler, Space space) { lr = lr * Quaternion.Euler(euler); }
+		public void Rotate(Vector3 euler, Space space) { lr = Quaternion.Mul(lr, Quaternion.Euler(euler)); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
 	}
 }
