@@ -31,6 +31,11 @@ public class PracticeTests
 		Play.Do("hold Space 0.1");
 		Assert.True(GoodyScript.gPos.y > y + 1);
 		Assert.True((GoodyScript.gCamPos - GoodyScript.gPos).magnitude < 10);
+		World.Goody(new Vector3(390, 50, 0));
+		Play.Do("wait 0.2");
+		RaycastHit hit;
+		Physics.Raycast(new Vector3(590, 1000, 0), Vector3.down, out hit, 2000);
+		Assert.NotNull(hit.collider);
 		World.Goody(new Vector3(0, 10, 40));
 		Play.Do("hold RightArrow 1", "hold UpArrow 2");
 		Assert.True(GoodyScript.gSwim);
@@ -89,7 +94,9 @@ public class PracticeTests
 		Play.Practice();
 		AIPlayerScript fox = World.Before("Fox", true, 4);
 		Play.Do("wait 0.1");
-		Assert.Contains("You kicked A Fox", Play.Do("hold LeftControl 0.1"));
+		string screen = Play.Do("hold LeftControl 0.1");
+		Assert.Contains("You kicked A Fox", screen);
+		Assert.Contains("\n..\n", screen);
 		Assert.InRange(fox.pLives, 90, 91);
 		Assert.Contains("[unfriendly]", Play.Do("wait 0.1"));
 		Assert.Contains("[friendly]", Play.Do("hold L 0.1"));
