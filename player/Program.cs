@@ -120,7 +120,7 @@ public static class Player
 		foreach (GameObject go in Engine.all.ToArray())
 		{
 			Renderer r = go.Get<Renderer>();
-			if (r == null || !r.on || !go.activeInHierarchy) continue;
+			if (r == null || !r.enabled || !go.activeInHierarchy) continue;
 			Vector3 v = Quaternion.Apply(cam.rotation.Inverse(), go.transform.position - cam.position);
 			float d = v.magnitude;
 			if (d > 100 || v.z <= 0) continue;

@@ -111,9 +111,7 @@ namespace ExitGames.Client.Photon.LitePeer.Examples
 
 		bool Op(byte code, params object[] args)
 		{
-			Message m = new Message { kind = 'O', code = code };
-			for (int i = 0; i < args.Length; i += 2) m.args[(byte)args[i]] = args[i + 1];
-			pOutgoing.Add(m);
+			pOutgoing.Add(Wire.Make('O', code, args));
 			return true;
 		}
 

@@ -16,6 +16,14 @@ namespace ExitGames.Client.Photon
 
 	internal static class Wire
 	{
+		// A message of a kind and code whose parameters come as key, value, key, value...
+		internal static Message Make(char kind, byte code, object[] args)
+		{
+			Message m = new Message { kind = kind, code = code };
+			for (int i = 0; i < args.Length; i += 2) m.args[(byte)args[i]] = args[i + 1];
+			return m;
+		}
+
 		static void Put(BinaryWriter w, object v)
 		{
 			switch (v)

@@ -20,9 +20,7 @@ public static class PhotonServer
 
 	static void Send(Peer p, char kind, byte code, params object[] args)
 	{
-		Message m = new Message { kind = kind, code = code };
-		for (int i = 0; i < args.Length; i += 2) m.args[(byte)args[i]] = args[i + 1];
-		try { Wire.Send(p.s, m); } catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException) { }
+		try { Wire.Send(p.s, Wire.Make(kind, code, args)); } catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException) { }
 	}
 
 	static Hashtable Counts(string lobby, string only = null)

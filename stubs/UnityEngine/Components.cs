@@ -99,10 +99,9 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		internal bool on = true;
 		Material pMaterial;
 		bool pOwn;
-		public bool enabled { internal get { return on; } set { on = value; } }
+		public bool enabled { internal get; set; } = true;
 		public Material material
 		{
 			get
@@ -123,27 +122,25 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		internal Vector3[] verts = new Vector3[0];
-		internal int[] tris = new int[0];
-		internal Vector2[] uvs = new Vector2[0];
+		Vector3[] pVerts = new Vector3[0];
 		internal Vector3 min, max;
 		public Vector3[] vertices
 		{
-			internal get { return verts; }
+			internal get { return pVerts; }
 			set
 			{
-				verts = value;
+				pVerts = value;
 				min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
 				max = min * -1;
-				foreach (Vector3 v in verts)
+				foreach (Vector3 v in pVerts)
 				{
 					min = new Vector3(Math.Min(min.x, v.x), Math.Min(min.y, v.y), Math.Min(min.z, v.z));
 					max = new Vector3(Math.Max(max.x, v.x), Math.Max(max.y, v.y), Math.Max(max.z, v.z));
 				}
 			}
 		}
-		public int[] triangles { internal get { return tris; } set { tris = value; } }
-		public Vector2[] uv { internal get { return uvs; } set { uvs = value; } }
+		public int[] triangles { internal get; set; } = new int[0];
+		public Vector2[] uv { internal get; set; } = new Vector2[0];
 		public Color[] colors { internal get; set; }
 		public Vector4[] tangents { internal get; set; }
 		public void RecalculateNormals() { }
@@ -221,8 +218,8 @@ namespace UnityEngine
 			d = new Vector3(d.x / s.x, d.y / s.y, d.z / s.z);
 			Mesh m = mc.sharedMesh;
 			if (!HitsBox(o, d, m.min, m.max)) return;
-			int[] tr = m.tris;
-			Vector3[] v = m.verts;
+			int[] tr = m.triangles;
+			Vector3[] v = m.vertices;
 			for (int i = 0; i + 2 < tr.Length; i += 3)
 			{
 				Vector3 a = v[tr[i]], e1 = v[tr[i + 1]] - a, e2 = v[tr[i + 2]] - a;
@@ -243,9 +240,9 @@ namespace UnityEngine
 				if (dist > best) continue;
 				best = dist;
 				Vector2 uv = new Vector2(0, 0);
-				if (m.uvs.Length == v.Length)
+				if (m.uv.Length == v.Length)
 				{
-					Vector2 ua = m.uvs[tr[i]], ub = m.uvs[tr[i + 1]], uc = m.uvs[tr[i + 2]];
+					Vector2 ua = m.uv[tr[i]], ub = m.uv[tr[i + 1]], uc = m.uv[tr[i + 2]];
 					uv = new Vector2(ua.x + (ub.x - ua.x) * u + (uc.x - ua.x) * w, ua.y + (ub.y - ua.y) * u + (uc.y - ua.y) * w);
 				}
 				hit = new RaycastHit { collider = mc, point = world, distance = dist, transform = t, textureCoord = uv };
