@@ -189,11 +189,12 @@ public static class Scenes
 		e.OnDrawGizmosSelected();
 		Make("Sea").AddComponent<SeaScript>();
 
+		// The centred land tiles cover about -506 to 294 until they first wrap, so scenery is placed there to be pinned.
 		System.Random r = new System.Random(name.Length);
 		float[] near = {1, 3, -2, 3, 3, 0, 0, -3, -3, -1, 2, -4};
 		for (int i = 0; i < 90; i++)
 		{
-			Vector3 p = i < near.Length / 2 ? new Vector3(near[2 * i], 0, near[2 * i + 1]) : new Vector3(r.Next(-400, 400), 0, r.Next(-400, 400));
+			Vector3 p = i < near.Length / 2 ? new Vector3(near[2 * i], 0, near[2 * i + 1]) : new Vector3(r.Next(-500, 290), 0, r.Next(-500, 290));
 			// Details are named by their DetailPlacer prefab index, as the placer names and saves them.
 			GameObject d = Object.Instantiate(gDetailPrefabs[i % 3], p, Quaternion.identity) as GameObject;
 			d.name = "" + (i % 3);
@@ -202,7 +203,7 @@ public static class Scenes
 		trees.AddComponent<MassTreePosterScript>();
 		for (int i = 0; i < 8; i++)
 		{
-			Vector3 p = new Vector3(i == 0 ? -15 : r.Next(-400, 400), 0, i == 0 ? 10 : r.Next(-400, 400));
+			Vector3 p = new Vector3(i == 0 ? -15 : r.Next(-500, 290), 0, i == 0 ? 10 : r.Next(-500, 290));
 			GameObject tree = Object.Instantiate(gDetailPrefabs[gDetails.Length], p, Quaternion.identity) as GameObject;
 			tree.name = "" + gDetails.Length;
 			tree.transform.parent = trees.transform;

@@ -1294,7 +1294,7 @@ public class GoodyScript : MonoBehaviour
 				break;
 				
 			default:
-
+				gDiedOf = nCause;
 				break;
 				
 		}

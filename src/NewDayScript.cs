@@ -39,13 +39,13 @@ public class NewDayScript : MonoBehaviour
 			// Server time is in milliseconds; dividing by 1000 gives whole seconds so every client
 			// lands on the same point of the shared cycle.
 			long vTime = MUSScript.GetServerTime()/1000;
-			// The remainder is seconds into the current day, in 0 to 600, not yet a fraction of
-			// the day.
+			// The remainder is seconds into the current day; dividing by pSecs makes it a fraction
+			// of the day.
 			float vLoll = vTime%pSecs;
-			gDayTime = vLoll;
+			gDayTime = vLoll/pSecs;
 			if(gDayTime < 0)
 			{
-				gDayTime += pSecs;
+				gDayTime += 1;
 			}
 		}
 	}

@@ -104,6 +104,8 @@ public class MultiplayerTests
 		Bot bot = new Bot("Forest3");
 		Play.Do("click Forest3...1/20");
 		Net.Until(() => GameScript.gState == "Play", bot);
+		float day = (NewDayScript.gDayTime - MUSScript.GetServerTime() / 1000 % 600 / 600f + 1) % 1;
+		Assert.True(day < 0.01f || day > 0.99f);
 		Net.Until(() => bot.Got(19) != null, bot);
 		Assert.Equal("Hop", bot.Got(19)["name"]);
 		Hashtable meat = MUSScript.VecToHash(MUSScript.VecToHash(new Hashtable(), GoodyScript.gPos, "p"), GoodyScript.gPos, "r");

@@ -162,7 +162,7 @@ public class PracticeTests
 		Assert.Contains("you died mysteriously.", Play.Do("hold Escape 0.03"));
 		Play.Do("click singleplay", "click Heath", "wait 1");
 		Assert.Equal("Play", GameScript.gState);
-		Play.Do("pause");
+		Assert.Contains("you got distracted.", Play.Do("pause"));
 		Assert.Equal("Game Over", GameScript.gState);
 	}
 }

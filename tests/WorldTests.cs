@@ -40,6 +40,7 @@ public class WorldTests
 		Play.Start();
 		Play.Do("click options", "click quality", "click 1star", "click back", "click back", "click singleplay", "click Forest", "wait 1");
 		Play.Do("wait 0.5");
+		foreach (DetailScript p in Object.FindObjectsOfType(typeof(DetailScript))) Assert.Equal("Land", p.transform.parent.name);
 		foreach (GrassScript g in GrassScript.gGrasses)
 		{
 			float d = (g.pPos - GoodyScript.gCamPos).magnitude;
