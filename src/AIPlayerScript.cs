@@ -77,10 +77,9 @@ public class AIPlayerScript : PlayerScript {
 		if (blendSpeed > 1) {
 			blendSpeed = 1;
 		}
-		// The weight is 1 - blendSpeed, so the model moves most of the way to pTarRot.y in a
-		// frame, and less as frames get longer. At 0.1 s per frame it moves 70%; at 1/3 s or more
-		// it stays put.
-		pRot.y = Mathf.LerpAngle (pRot.y, pTarRot.y, 1 - blendSpeed);
+		// The weight is blendSpeed, so the model turns three times the frame time's share of the way
+		// to pTarRot.y in a frame: 30% at 0.1 s per frame, all of it at 1/3 s or more.
+		pRot.y = Mathf.LerpAngle (pRot.y, pTarRot.y, blendSpeed);
 		pMod.rotation = Quaternion.Euler (pRot);
 	}
 	
@@ -332,7 +331,7 @@ public class AIPlayerScript : PlayerScript {
 						}
 					}
 					break;
-				case "Friend" :
+				case "Friendly" :
 					if (closeBy) {
 						if (pLoveTurn) {
 							Love ();
@@ -468,10 +467,10 @@ public class AIPlayerScript : PlayerScript {
 		pRun = nRun;
 		pWalk = true;
 		pThinkTimer = nTime;
-		// The last living player of our own species wins. If none is found, the old target is
-		// kept.
+		// The last other living player of our own species wins. If none is found, the old target
+		// is kept.
 		foreach (PlayerScript someone in PlayerScript.gPlayers) {
-			if (someone.pSpecies == pSpecies) {
+			if (someone != this && someone.pSpecies == pSpecies) {
 				pTarPos = someone.pPos;
 			}
 		}

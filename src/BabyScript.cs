@@ -119,7 +119,7 @@ public class BabyScript : MonoBehaviour
         { // MY BABY
             if(pState != "love")
             {
-                Think();
+                pThinkTimer -= pFrame;
                 Steer();
             }
             DoWater();
@@ -180,8 +180,7 @@ public class BabyScript : MonoBehaviour
         {
             Rear();
         }
-
-        if(pHunger <= 0)
+        else if(pHunger <= 0)
         {
             Die();
         }
@@ -325,6 +324,15 @@ public class BabyScript : MonoBehaviour
 
         Vector3 vMove   = pTarPos - pPos;
         Vector3 vRot    = pTarRot - pRot;
+        // Turn the short way when the heading crosses +/-180 degrees.
+        if(vRot.y > 180)
+        {
+            vRot.y -= 360;
+        }
+        else if(vRot.y < -180)
+        {
+            vRot.y += 360;
+        }
 
         float vSpeed = pFrame;
 

@@ -111,8 +111,8 @@ public class BuildLandScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Used as an inspector button: ticking Build runs once when the object is selected, then Build
-    /// clears itself.
+    /// Used as inspector buttons: ticking Build or Clear runs once when the object is selected, then
+    /// each clears itself.
     /// </summary>
     public void OnDrawGizmosSelected()
     {
@@ -127,6 +127,7 @@ public class BuildLandScript : MonoBehaviour
         }
 
         Build = false;
+        Clear = false;
     }
 
     /// <summary>

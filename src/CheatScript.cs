@@ -9,7 +9,7 @@ public class CheatScript : MonoBehaviour
     {
         pMachineTime = System.DateTime.Now.Ticks;
         pLocalTime = Time.time;
-        InvokeRepeating("CheckCheat",0.01f,5f);
+        InvokeRepeating("CheckCheat",5f,5f);
 	}
 
     private void CheckCheat()

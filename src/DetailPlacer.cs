@@ -26,11 +26,13 @@ public class DetailPlacer : MonoBehaviour {
 
     /// <summary>
     /// Toggling pCalculate in the inspector reloads the saved layout in the editor, and it resets
-    /// itself so the load runs once per toggle.
+    /// itself so the load runs once per toggle. A state chosen in play is kept.
     /// </summary>
     void OnDrawGizmosSelected() {
         pCam = Camera.allCameras[0];
-        pState = "nowt";
+        if (pState == null) {
+            pState = "nowt";
+        }
         if (pCalculate) {
             BuildFromString();
             pCalculate = false;
@@ -114,8 +116,8 @@ public class DetailPlacer : MonoBehaviour {
         buttonRect.y += 30;
         pMenuRect.yMax += 30;
         // OnGUI rects have their origin at the top left, while Input.mousePosition has it at the
-        // bottom left, so this test compares across the two systems.
-        if (pMenuRect.Contains(Input.mousePosition)) {
+        // bottom left, so the mouse's y is flipped for this test.
+        if (pMenuRect.Contains(new Vector3(Input.mousePosition.x, Screen.height - Input.mousePosition.y, 0))) {
             return;
         }
         if (Input.GetKey(KeyCode.Mouse0)) {
@@ -265,11 +267,11 @@ public class DetailPlacer : MonoBehaviour {
     /// ones.
     /// </summary>
     void HugelyThin() {
-        DeleteAll();
         if (!PlayerPrefs.HasKey("LifDetails_" + pSaveName)) {
             Debug.Log("No Data found");
             return;
         }
+        DeleteAll();
         string t = PlayerPrefs.GetString("LifDetails_" + pSaveName);
         string[] deets = t.Split(':');
         for (int i = 0; i < deets.Length - 1; i++) {

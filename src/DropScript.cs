@@ -18,18 +18,14 @@ public class DropScript : MonoBehaviour
         Init();
     }
 
-    /// <summary>
-    /// pRanRot is read before it is assigned here, so each rotation uses the value from the
-    /// previous Init call, or zero on the first.
-    /// </summary>
     public void Init()
     {
         pTimer = pLifeTime;
         transform.localScale = new Vector3(1, 1, 1) * pStartSize;
         transform.rotation = Quaternion.Euler(new Vector3(90, 0, 0));
+        pRanRot = Random.Range(0, 360);
         transform.Rotate(new Vector3(0, 0, pRanRot), Space.Self);
         pMaxTime = pLifeTime;
-        pRanRot = Random.Range(0, 360);
         if (pIsLit)
         {
             renderer.material.SetColor("_Color", NewDayScript.gAmbient);

@@ -35,10 +35,9 @@ public class EditLandScript : BuildLandScript
         // The build runs in Update, after the GUI painting flagged it in the frame before.
         if (Build)
         {
-            float f = Time.fixedTime;
+            long f = System.DateTime.Now.Ticks;
             BuildIt();
-            // Time.fixedTime does not advance within one frame, so this log always prints zero.
-            Debug.Log("Time Elapsed::" + (Time.fixedTime - f));
+            Debug.Log("Time Elapsed::" + (System.DateTime.Now.Ticks - f) / 10000000f);
         }
         Build = false;
 
@@ -149,7 +148,8 @@ public class EditLandScript : BuildLandScript
                         {
                             pMenuRect.yMax += 30;
                             buttonRect.y += 30;
-                            if (pMenuRect.Contains(Input.mousePosition))
+                            // GUI rects start at the top left and the mouse at the bottom left.
+                            if (pMenuRect.Contains(new Vector3(Input.mousePosition.x, Screen.height - Input.mousePosition.y, 0)))
                             {
                             }
                             else if (Input.GetKey(KeyCode.Mouse0))

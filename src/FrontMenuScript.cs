@@ -407,7 +407,7 @@ public class FrontMenuScript : MonoBehaviour {
 			if(pDownload.isDone) {
 				string[] lParts = pDownload.text.Split(";"[0]);
 				pNames = lParts[0];
-				pScores = lParts[1];
+				pScores = lParts.Length > 1 ? lParts[1] : string.Empty;
 				GameScript.gState = "HOF";
 			}
 
@@ -868,7 +868,10 @@ public class FrontMenuScript : MonoBehaviour {
 		GameScript.ResetAll();
 	}
 		
-	void OnApplicationPause () {
+	void OnApplicationPause (bool nPaused) {
+		if (!nPaused) {
+			return;
+		}
 		GameScript.ResetAll();
 		GameScript.gState = "Splash";
 	}

@@ -468,6 +468,9 @@ public class GoodyScript : MonoBehaviour
 			gBwds = Input.GetKey(KeyCode.DownArrow) || Input.GetKey("s");
 			gJump = Input.GetKey(KeyCode.Space);
 			gFiring = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl);
+			// Keys typed into the open chat box do not move the creature.
+			if(gTalkTog)
+				gTurnRight = gTurnLeft = gFwds = gBwds = gJump = false;
 			
 			CalcSprint();
 		}
@@ -675,7 +678,7 @@ public class GoodyScript : MonoBehaviour
 		{
 			// Edge detection: L toggles friendliness only on the frame the key goes down, not on
 			// every frame it is held.
-			bool key = Input.GetKey(KeyCode.L);
+			bool key = Input.GetKey(KeyCode.L) && !gTalkTog;
 			if(key)
 			{
 				if(pOldKey)
@@ -1365,8 +1368,9 @@ public class GoodyScript : MonoBehaviour
 	string pInputText = string.Empty;
 
 	//===================================================================
-	void OnApplicationPause()
+	void OnApplicationPause(bool nPaused)
 	{
-		Die("got distracted");
+		if(nPaused)
+			Die("got distracted");
 	}
 }

@@ -65,6 +65,8 @@ public class GrassScript : DetailScript {
 				if (g.pCanEat && (nType==g.pSpecies)) {
 					float distance = (g.pPos-nPos).magnitude;
 					if (distance<nDist) {
+						nAltBest=nBest;
+						nAltDist=nDist;
 						nBest=g;
 						nDist=distance;
 					} else if (distance<nAltDist) {

@@ -47,7 +47,7 @@ public class MeatScript : MonoBehaviour {
 	public void NewStuff(Hashtable nData) {
 		Vector3 pos = MUSScript.StringToVector3(""+nData["px"],""+nData["py"],""+nData["pz"]);
 		Vector3 rot = MUSScript.StringToVector3(""+nData["rx"],""+nData["ry"],""+nData["rz"]);
-		transform.rotation = Quaternion.Euler(rot);
+		transform.rotation = Quaternion.Euler(pNor = rot);
 		transform.position = pPos = pos;
 		// These casts need a boxed int and strings. Any other type throws.
 		pID = (int)nData["meatid"];

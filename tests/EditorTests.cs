@@ -45,6 +45,9 @@ public class EditorTests
 		b.Clear = true;
 		b.OnDrawGizmosSelected();
 		Assert.Equal(0, go.transform.childCount);
+		b.Build = true;
+		b.OnDrawGizmosSelected();
+		Assert.Equal(4, go.transform.childCount);
 	}
 
 	[Fact]
@@ -72,6 +75,10 @@ public class EditorTests
 		placer.pCalculate = true;
 		Engine.Send(placer, "OnDrawGizmosSelected");
 		Assert.Equal(all, Object.FindObjectsOfType(typeof(DetailScript)).Length);
+		Play.Do("click bush");
+		Engine.Send(placer, "OnDrawGizmosSelected");
+		Play.Do("mouse 400 100", "hold Mouse0 0.03");
+		Assert.Equal(all + 1, Object.FindObjectsOfType(typeof(DetailScript)).Length);
 		NewDayScript day = One<NewDayScript>();
 		NewDayScript.gDayTime = 0.55f;
 		day.CalculateLight = true;

@@ -121,6 +121,8 @@ public class MultiplayerTests
 		Net.Until(() => GoodyScript.gLives.pFloat < 80, bot);
 		Assert.Contains("Wolfie bit you\nWolfie: hi", Play.Do("wait 0.1"));
 		Application.gPlatform = RuntimePlatform.WindowsEditor;
+		// Wolfie speaks up again so that it has not gone silent by the time the bad bite arrives.
+		bot.Raise(19, Net.Where("Wolfie", GoodyScript.gPos + GoodyScript.gFacing * 5));
 		bot.Raise(21, new Hashtable {{"recipient", GameScript.gID}, {"hurt", 99}, {"hitby", "bit"}, {"radius", "5"}});
 		Net.Until(() => bot.Got(25) != null, bot);
 		Application.gPlatform = (RuntimePlatform)13;

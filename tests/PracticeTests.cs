@@ -162,7 +162,12 @@ public class PracticeTests
 		Assert.Contains("you died mysteriously.", Play.Do("hold Escape 0.03"));
 		Play.Do("click singleplay", "click Heath", "wait 1");
 		Assert.Equal("Play", GameScript.gState);
+		// Resuming, as Unity reports with false, does not end the game.
+		Engine.SendAll("OnApplicationPause", false);
+		Assert.Equal("Play", GameScript.gState);
 		Assert.Contains("you got distracted.", Play.Do("pause"));
+		Assert.Equal("Game Over", GameScript.gState);
+		Engine.SendAll("OnApplicationPause", false);
 		Assert.Equal("Game Over", GameScript.gState);
 	}
 }

@@ -84,6 +84,18 @@ public class RulesTests
 		Play.Do("wait 0.5");
 		Assert.Equal("Prey", World.Animal("Rabbit", true).pRole);
 		Assert.Equal("Neutral", World.Animal("Deer", true).pRole);
+		// Romanced four times, a Neutral deer is befriended and nozzles back instead of fleeing.
+		Play.Do("hold L 0.1");
+		AIPlayerScript deer = World.Animal("Deer", true);
+		for (int i = 0; i < 4; i++)
+		{
+			World.Before("Deer", true, 3);
+			Play.Do("hold LeftControl 0.1", "wait 5");
+		}
+		Assert.Equal("Friendly", deer.pRole);
+		World.Before("Deer", true, 3);
+		Play.Do("wait 1.5");
+		Assert.True((deer.pPos - GoodyScript.gPos).magnitude < 10);
 	}
 
 	[Fact]

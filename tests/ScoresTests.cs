@@ -1,6 +1,9 @@
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
+using UnityEngine;
 using Xunit;
 
 public class ScoresTests
@@ -12,7 +15,8 @@ public class ScoresTests
 		if (gPort == 0)
 		{
 			gPort = Scoreboard.Start(0);
-			HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + gPort);
+			// Local addresses bypass the proxy, so a closed local port can fail a download.
+			HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + gPort, true);
 		}
 	}
 
@@ -43,6 +47,14 @@ public class ScoresTests
 		Assert.Contains("Page0", AwaitTable());
 		Play.Do("click menuup");
 		Assert.Contains("Page15", AwaitTable());
+		// A download that fails leaves an empty table instead of waiting for ever.
+		TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+		closed.Start();
+		closed.Stop();
+		typeof(FrontMenuScript).GetField("pDownload", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Object.FindObjectsOfType(typeof(FrontMenuScript))[0], new WWW("http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/", new WWWForm()));
+		GameScript.gState = "WaitScores";
+		Assert.DoesNotContain("Page15", AwaitTable());
+		Assert.Equal("HOF", GameScript.gState);
 	}
 
 	[Fact]

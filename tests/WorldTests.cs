@@ -98,6 +98,10 @@ public class WorldTests
 		RaycastHit hit;
 		Physics.Raycast(GameScript.RepeatPos(new Vector3(px * 12.5f - 506.25f, 100, pz * 12.5f - 506.25f)), Vector3.down, out hit, 200);
 		Assert.Equal(EditLandScript.gBrushHeight * 60 - 15, hit.point.y, 1);
+		// The menu covers the top left of the screen, so the bottom left paints.
+		tile = land.pLandBits[0];
+		Play.Do("mouse 60 100", "hold Mouse0 0.03");
+		Assert.True(tile == null);
 		Play.Do("click Fog");
 		Assert.False(RenderSettings.fog);
 	}
@@ -110,7 +114,13 @@ public class WorldTests
 		DetailPlacer placer = One<DetailPlacer>();
 		Assert.Equal(1, placer.transform.childCount);
 		Vector3 at = placer.transform.GetChild(0).position;
+		// The menu covers the top left of the screen, so the bottom left places too.
+		Play.Do("mouse 60 100", "hold Mouse0 0.03");
+		Assert.Equal(2, placer.transform.childCount);
 		int all = Object.FindObjectsOfType(typeof(DetailScript)).Length;
+		// With nothing saved yet, Thin keeps what is placed.
+		Play.Do("click Thin");
+		Assert.Equal(all, Object.FindObjectsOfType(typeof(DetailScript)).Length);
 		Play.Do("click Save", "click Wipe");
 		Assert.Empty(Object.FindObjectsOfType(typeof(DetailScript)));
 		Play.Do("click Load");
@@ -127,6 +137,8 @@ public class WorldTests
 		Play.Practice();
 		GoodyScript.gFood.pFloat = 100;
 		Assert.Contains("you are an idiot.", Play.Do("wait 0.2"));
+		// Here game time runs ahead of the clock; the first check comes 5 s after the start.
+		Play.Do("wait 4");
 		Assert.Contains("open: http://www.portal.example/games.php", Play.gOut);
 		Play.gOut.Clear();
 		Player.gRealTime = true;
