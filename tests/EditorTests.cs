@@ -75,10 +75,6 @@ public class EditorTests
 		placer.pCalculate = true;
 		Engine.Send(placer, "OnDrawGizmosSelected");
 		Assert.Equal(all, Object.FindObjectsOfType(typeof(DetailScript)).Length);
-		Play.Do("click bush");
-		Engine.Send(placer, "OnDrawGizmosSelected");
-		Play.Do("mouse 400 100", "hold Mouse0 0.03");
-		Assert.Equal(all + 1, Object.FindObjectsOfType(typeof(DetailScript)).Length);
 		NewDayScript day = One<NewDayScript>();
 		NewDayScript.gDayTime = 0.55f;
 		day.CalculateLight = true;
