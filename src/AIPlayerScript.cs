@@ -144,7 +144,7 @@ public class AIPlayerScript : PlayerScript {
 			pMom += (myTarget - pMom) * pFrame;
 			pMom.y = -10;
 			if (pRun || pWalk) {
-				pTarRot.y = Mathf.LerpAngle (pTarRot.y, Mathf.Atan2 (pMom.x, pMom.z) * 57.29578f, pFrame * 2);
+				pTarRot.y = Mathf.LerpAngle (pTarRot.y, Mathf.Atan2 (pMom.x, pMom.z) * Mathf.Rad2Deg, pFrame * 2);
 			}
 		}
 		else {
@@ -182,8 +182,8 @@ public class AIPlayerScript : PlayerScript {
 		pFacing = pMod.up;
 		pFacing.y = 0;
 		pFacing.Normalize ();
-		float a = 0;
-		float m = 0;
+		float tilt = 0;
+		float slope = 0;
 		Vector3 moving = pRealMotion;
 		// This tests x and the vertical y, not z, so it is not a plain ground-speed check. Copying
 		// y into x stops Normalize from getting a zero vector when there is vertical motion.
@@ -192,15 +192,15 @@ public class AIPlayerScript : PlayerScript {
 		}
 		moving.Normalize ();
 		if (Vector3.Dot (moving, pFacing) >= 0) {
-			m = moving.y;
+			slope = moving.y;
 		}
 		else {
-			m = -moving.y;
+			slope = -moving.y;
 		}
-		a = m * 45;
+		tilt = slope * 45;
 		// Each call moves pitch halfway towards -90 + 45 * slope. Level ground gives -90; rising
 		// straight up in the facing direction gives -45.
-		pRot.x = pRot.x + (-90 + a - pRot.x) / 2;
+		pRot.x = pRot.x + (-90 + tilt - pRot.x) / 2;
 	}
 	
 	private void DoWater () {
@@ -235,9 +235,8 @@ public class AIPlayerScript : PlayerScript {
 		Vector3 relPos = GameScript.GetOffsetPos (GoodyScript.gPos, pPos) - pPos;
 		bool closeBy = relPos.magnitude < goodyRad;
 		bool prettyCloseBy = relPos.magnitude < goodyRad * 5;
-		// farAway is true when the player is within 20 radii, so "!farAway" means the player is
-		// out of range; the role switch below only runs when the player is within that range.
-		bool farAway = relPos.magnitude < goodyRad * 20;
+		// The role switch below only runs when the player is within 20 radii.
+		bool inRange = relPos.magnitude < goodyRad * 20;
 		
 		if (nMotives == "stuck") {
 			// A blocked path drops the meal target so Forage picks a new one later.
@@ -245,7 +244,7 @@ public class AIPlayerScript : PlayerScript {
 			RandomMove (pRun, 1);
 		}
 		else if (pThinkTimer <= 0) {
-			if (!farAway) {
+			if (!inRange) {
 				if (pRole == "Competitor") {
 					StalkTheLady (false, 1.1f);
 				}
@@ -281,14 +280,14 @@ public class AIPlayerScript : PlayerScript {
 				switch (pRole) {
 				case "Lover":
 					if (closeBy) {
-						bool lotsofyoung;
+						bool noYoung;
 						if (pBaby == null) {
-							lotsofyoung = pPregnancy == 0;
+							noYoung = pPregnancy == 0;
 						}
 						else {
-							lotsofyoung = false;
+							noYoung = false;
 						}
-						if (lotsofyoung) {
+						if (noYoung) {
 							if (pLoveTurn) {
 								Love ();
 							}
@@ -297,7 +296,7 @@ public class AIPlayerScript : PlayerScript {
 							Forage (1);
 						}
 					}
-					else if (farAway) {
+					else if (inRange) {
 						if (prettyCloseBy) {
 							if (pHungry >= 5) {
 								Forage (1);
@@ -326,7 +325,7 @@ public class AIPlayerScript : PlayerScript {
 						}
 					}
 					else {
-						if (farAway) {
+						if (inRange) {
 							RandomMove (false, 3f);
 						}
 					}
@@ -337,7 +336,7 @@ public class AIPlayerScript : PlayerScript {
 							Love ();
 						}
 					}
-					else if (farAway) {
+					else if (inRange) {
 						if (pHungry >= 5) {
 							Forage (1);
 						}
@@ -380,7 +379,7 @@ public class AIPlayerScript : PlayerScript {
 							Attack ();
 						}
 					}
-					else if (farAway) {
+					else if (inRange) {
 						if (pState != "angry") {
 							pState = "angry";
 							Chill (0.1f);
@@ -410,7 +409,7 @@ public class AIPlayerScript : PlayerScript {
 						}
 					}
 					else {
-						if (farAway) {
+						if (inRange) {
 							if (pLives > 20) {
 								if (pState != "angry") {
 									Talk ();
@@ -434,7 +433,7 @@ public class AIPlayerScript : PlayerScript {
 						}
 					}
 					else {
-						if (farAway) {
+						if (inRange) {
 							MoveOff (true, 0.3f);
 						}
 					}
@@ -540,7 +539,7 @@ public class AIPlayerScript : PlayerScript {
 		pRun = pWalk = false;
 		pTarPos = GoodyScript.gPos;
 		Vector3 relPos = pTarPos - pPos;
-		pTarRot.y = Mathf.Atan2 (relPos.x, relPos.z) * 57.29578f;
+		pTarRot.y = Mathf.Atan2 (relPos.x, relPos.z) * Mathf.Rad2Deg;
 		// KILL YOUR WIIIIIIIIIFE
 		GoodyScript.Hurt (pKillPower, pID);
 		return true;
@@ -551,7 +550,7 @@ public class AIPlayerScript : PlayerScript {
 		base.Love ();
 		pTarPos = GoodyScript.gPos;
 		Vector3 relPos = pTarPos - pPos;
-		pTarRot.y = Mathf.Atan2 (relPos.x, relPos.z) * 57.29578f;
+		pTarRot.y = Mathf.Atan2 (relPos.x, relPos.z) * Mathf.Rad2Deg;
 		pLoveTurn = false;
 		pHungry = 5;
 		if (pRole != "Lover") {
@@ -707,7 +706,7 @@ public class AIPlayerScript : PlayerScript {
 	
 	// SPECIES
 	// ***AIPlayerScript (moi sur la grace)***
-	override protected void GetSpeciesData () {;
+	override protected void GetSpeciesData () {
 		base.GetSpeciesData ();
 		int mySpeciesNum = GameScript.GetSpeciesNum (pSpecies);
 		pDiet = GameScript.gDiets [mySpeciesNum];
@@ -738,16 +737,15 @@ public class AIPlayerScript : PlayerScript {
 	public void HaveABaby () {
 		int mySpeciesNum = GameScript.GetSpeciesNum (pSpecies);
 		Hashtable babyInfo = new Hashtable ();
-		string myName = pName;
-		babyInfo.Add (("name"), myName);
-		babyInfo.Add (("baby"), pLover);
-		babyInfo.Add (("mum"), pID);
-		babyInfo.Add (("dad"), pLover);
-		babyInfo.Add (("species"), pSpecies);
-		babyInfo.Add (("hunger"), "200");
-		babyInfo.Add (("childhood"), "" + GameScript.gChildhoods [mySpeciesNum]);
-		babyInfo.Add (("swim"), false);
-		babyInfo.Add (("hitfloor"), false);
+		babyInfo.Add ("name", pName);
+		babyInfo.Add ("baby", pLover);
+		babyInfo.Add ("mum", pID);
+		babyInfo.Add ("dad", pLover);
+		babyInfo.Add ("species", pSpecies);
+		babyInfo.Add ("hunger", "200");
+		babyInfo.Add ("childhood", "" + GameScript.gChildhoods [mySpeciesNum]);
+		babyInfo.Add ("swim", false);
+		babyInfo.Add ("hitfloor", false);
 		babyInfo = MUSScript.VecToHash (babyInfo, pPos, "p");
 		babyInfo = MUSScript.VecToHash (babyInfo, pRot, "r");
 		if (pRole == "Lover" || pRole == "Mate") {
