@@ -205,8 +205,6 @@ public class BabyScript : MonoBehaviour
 
             Vector3 vDir            = pTarPos - pPos;
             vDir.y = 0;
-            vDir            = pTarPos - pPos;
-            vDir.y = 0;
             float vDis              = vDir.magnitude;
 
             // Small constant downward push keeps the CharacterController reporting isGrounded
@@ -249,7 +247,7 @@ public class BabyScript : MonoBehaviour
                 pWalk = vMag > 0.1f;
             }
 
-            if((Mathf.Abs(pRot.y - pTarRot.y) > 1))
+            if(Mathf.Abs(pRot.y - pTarRot.y) > 1)
             {
                 // The facing snaps straight to the target once off by more than a degree; pTurn
                 // drives the walk animation.
@@ -274,7 +272,7 @@ public class BabyScript : MonoBehaviour
 
         // How much of the requested move was blocked; if more than half, the baby is stuck and
         // picks a random nearby target.
-        Vector3 vVisual = (vAmount) - (transform.position - pPos);
+        Vector3 vVisual = vAmount - (transform.position - pPos);
         vVisual.y = 0;
 
         // Try some random steering
@@ -302,7 +300,6 @@ public class BabyScript : MonoBehaviour
         if((pTarPos - pPos).magnitude < pRadius * 5f)
         {
             pTarPos = pPos;
-            pThinkTimer = 1f;
         }
         pThinkTimer = 1f;
     }
@@ -334,14 +331,12 @@ public class BabyScript : MonoBehaviour
             vRot.y += 360;
         }
 
-        float vSpeed = pFrame;
-
         // Three steps of deltaTime each, so the remote copy closes about three times the gap per
         // second, overshoot-free only while deltaTime stays below a third.
         for(int i = 0; i < 3; i++)
         {
-            pPos += (vMove * vSpeed);
-            pRot += (vRot * vSpeed);
+            pPos += vMove * pFrame;
+            pRot += vRot * pFrame;
         }
 
         vMove.y = 0;
@@ -636,12 +631,12 @@ public class BabyScript : MonoBehaviour
     {
         string vSpecies             = (string)nData["species"];
         int vNum                    = GameScript.GetSpeciesNum(vSpecies);
-        Vector3 vMom                = MUSScript.StringToVector3((string)nData["px"],(string)nData["py"],(string)nData["pz"]);
+        Vector3 vPos                = MUSScript.StringToVector3((string)nData["px"],(string)nData["py"],(string)nData["pz"]);
         // The baby prefab is chosen by species index, so gBabies must be ordered like the other
         // species tables.
-        GameObject vBaby            = (GameObject)Instantiate(GameScript.gBabies[vNum],vMom,Quaternion.identity);
+        GameObject vBaby            = (GameObject)Instantiate(GameScript.gBabies[vNum],vPos,Quaternion.identity);
         BabyScript vScript          = (BabyScript)vBaby.GetComponent("BabyScript");
-        vScript.pPos                = vMom;
+        vScript.pPos                = vPos;
         vScript.NewStuff(nData);
         gBabies.Add(vScript);
         vScript.AnnounceBaby();
@@ -650,33 +645,31 @@ public class BabyScript : MonoBehaviour
 
     public static BabyScript Find(int nID)
     {
-        BabyScript vBaby = null;
         // Returns the first match by ID, or null when none is registered.
-        foreach(BabyScript vArt in gBabies)
+        foreach(BabyScript vBaby in gBabies)
         {
-            if(vArt.pID == nID)
+            if(vBaby.pID == nID)
             {
-                return vArt;
+                return vBaby;
             }
         }
-        return vBaby;
+        return null;
     }
 
     public static BabyScript AnyoneInRange()
     {
-        BabyScript vBaby = null;
-        foreach(BabyScript vArt in gBabies)
+        foreach(BabyScript vBaby in gBabies)
         {
             // The first same-species baby within twice the player's radius and roughly ahead
             // (facing factor 0.7) wins.
-            if(vArt.pSpecies == GoodyScript.gSpecies &&
-               GoodyScript.IsCloser(vArt.pPos,GoodyScript.GetRadius()*2) &&
-               GoodyScript.IsFacing(vArt.pPos,0.7f))
+            if(vBaby.pSpecies == GoodyScript.gSpecies &&
+               GoodyScript.IsCloser(vBaby.pPos,GoodyScript.GetRadius()*2) &&
+               GoodyScript.IsFacing(vBaby.pPos,0.7f))
             {
-                return vArt;
+                return vBaby;
             }
         }
-        return vBaby;
+        return null;
     }
 
     public void TryMoveTo(Vector3 nTarget)
