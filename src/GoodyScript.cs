@@ -592,9 +592,9 @@ public class GoodyScript : MonoBehaviour
 		
 		Rect lpos = new Rect(Screen.width / 2, 20, wid / 2, 20);
 		
-		foreach(string pee in gFeedback)
+		foreach(string line in gFeedback)
 		{
-			GUI.Label(lpos, pee);
+			GUI.Label(lpos, line);
 			lpos.y += 20;
 		}
 		
@@ -611,17 +611,17 @@ public class GoodyScript : MonoBehaviour
 		pBiteRect.y -= hei * 0.11f;
 		
 		Rect sco = new Rect(0, hei - 30, hei * 0.2f, 30);
-		float bike = 0;
-		// A rolling average over the last 10 frame times. bike ends up as frames per second but is
+		float fps = 0;
+		// A rolling average over the last 10 frame times. fps ends up as frames per second but is
 		// not drawn anywhere.
 		for(int i = 0; i < pFrames.Length -1; ++i)
 		{
 			pFrames[i] = pFrames[i+1];
-			bike += pFrames[i];
+			fps += pFrames[i];
 		}
 		pFrames[pFrames.Length - 1] = gFrame;
-		bike += gFrame;
-		bike = 1.0f / (bike / pFrames.Length);
+		fps += gFrame;
+		fps = 1.0f / (fps / pFrames.Length);
 
 		
 		
@@ -766,25 +766,25 @@ public class GoodyScript : MonoBehaviour
 		// each second), and pressing the action key brings them back.
 		if(pNoseTime > 0)
 		{
-			string lp = "Members: " + GameScript.gName;
-			foreach(PlayerScript lay in PlayerScript.gPlayers)
+			string members = "Members: " + GameScript.gName;
+			foreach(PlayerScript player in PlayerScript.gPlayers)
 			{
-				Vector2 gg = lay.GetScreenPoint();
-				if(gg != new Vector2(0,0))
+				Vector2 point = player.GetScreenPoint();
+				if(point != new Vector2(0,0))
 				{
-					Color col = lay.pLabel;
+					Color col = player.pLabel;
 					col.a = pNoseTime;
 					GUI.color = col;
-					string elel = lay.pName;
+					string label = player.pName;
 					if(!GameScript.gMultiPlayer)
-						elel = "..";
-					GUI.Label(new Rect(gg.x, Screen.height - gg.y, 100,20), elel);
+						label = "..";
+					GUI.Label(new Rect(point.x, Screen.height - point.y, 100,20), label);
 				}
-				lp += "," + lay.pName;
+				members += "," + player.pName;
 			}
 			
 			if(GameScript.gMultiPlayer && Input.GetKey("m"))
-				Feedback(lp);
+				Feedback(members);
 			pNoseTime -= gFrame / 5;
 		}
 		GUI.color = new Color(1,1,1,1);
@@ -833,32 +833,32 @@ public class GoodyScript : MonoBehaviour
 	//===================================================================
 	protected virtual void DoSlope()
 	{
-		float ta = 0;
-		float sm = 0;
+		float tilt = 0;
+		float slope = 0;
 		
-		Vector3 vrot = gMom;
+		Vector3 dir = gMom;
 		
 		// This is a check on x and y together, not the horizontal plane.
-		if(new Vector3(vrot.x, 0, vrot.y).magnitude == 0)
+		if(new Vector3(dir.x, 0, dir.y).magnitude == 0)
 		{
-			vrot.x = vrot.y;
+			dir.x = dir.y;
 		}
 
-		vrot.Normalize();
+		dir.Normalize();
 		// The model tilts by up to 70 degrees to follow the vertical part of its motion, reversed
 		// when moving backwards and halved in the air; it eases a quarter of the way each frame
 		// toward -90 plus that tilt.
-		if(Vector3.Dot(vrot, gFacing) >= 0)
-			sm = -vrot.y;
+		if(Vector3.Dot(dir, gFacing) >= 0)
+			slope = -dir.y;
 		else
-			sm = vrot.y;
+			slope = dir.y;
 		
 		if(!gHitFloor)
-			sm *= 0.5f;
+			slope *= 0.5f;
 		
-		ta = sm * 70;
+		tilt = slope * 70;
 
-		gRot.x += (-90 + ta - gRot.x)/ 4;
+		gRot.x += (-90 + tilt - gRot.x)/ 4;
 	}
 	//===================================================================
 	protected virtual void CamFollow()
@@ -1010,17 +1010,16 @@ public class GoodyScript : MonoBehaviour
 	{
 		if(gPregnancy.pFloat == 0 && gFood.pFloat > 10 && gWater.pFloat > 10)
 		{
-			BabyScript bab = BabyScript.AnyoneInRange();
+			BabyScript baby = BabyScript.AnyoneInRange();
 			
-			if(bab != null)
+			if(baby != null)
 			{
 				Instantiate(GameScript.gLove, gPos, Quaternion.identity);
-				bab.BeLoved(GameScript.gID);
+				baby.BeLoved(GameScript.gID);
 				gFood.ChangeNum(-10);
 				gWater.ChangeNum(-10);
-				int bid = bab.pID;
 				if(GameScript.gMultiPlayer)
-					MUSScript.SubmitBabyLove(bid, pFightType);
+					MUSScript.SubmitBabyLove(baby.pID, pFightType);
 				
 				gState = "love";
 				
@@ -1034,16 +1033,16 @@ public class GoodyScript : MonoBehaviour
 	{
 		if(gFriendlyLike && gPregnancy.pFloat == 0 && gFood.pFloat > 10 && gWater.pFloat > 10)
 		{
-			PlayerScript lol = PlayerScript.AnyoneInRange();
+			PlayerScript lover = PlayerScript.AnyoneInRange();
 			
-			if(lol != null)
+			if(lover != null)
 			{
 				gFood.ChangeNum(-10);
 				gWater.ChangeNum(-10);
-				Feedback("You nozzled " + lol.pName);
+				Feedback("You nozzled " + lover.pName);
 				
-				gLover = lol.pID;
-				lol.BeLoved(GameScript.gID);
+				gLover = lover.pID;
+				lover.BeLoved(GameScript.gID);
 				
 				gState = "love";
 				
@@ -1060,8 +1059,8 @@ public class GoodyScript : MonoBehaviour
 	//===================================================================
 	public static void BeLoved(int nID)
 	{
-		PlayerScript Luver = PlayerScript.Find(nID);
-		if(Luver != null)
+		PlayerScript lover = PlayerScript.Find(nID);
+		if(lover != null)
 		{
 			gThis.AddFood(10);
 			gThis.AddWater(10);
@@ -1071,7 +1070,7 @@ public class GoodyScript : MonoBehaviour
 			// of the same species, and no current baby or pregnancy. Pregnancy starts at 1, not 0,
 			// so it counts as under way.
 			if(gPregnancy.pFloat == 0 && GoodyScript.gLover == nID
-					 && Luver.pSpecies == GoodyScript.gSpecies && !gGender && Luver.pGender && gBaby == null)
+					 && lover.pSpecies == GoodyScript.gSpecies && !gGender && lover.pGender && gBaby == null)
 			{
 				gPregnancy.SetNum(1);
 				Feedback("You are pregnant");
@@ -1083,17 +1082,16 @@ public class GoodyScript : MonoBehaviour
 	{
 		if(!gFriendlyLike)
 		{
-			PlayerScript gayer = PlayerScript.AnyoneInRange();
+			PlayerScript victim = PlayerScript.AnyoneInRange();
 			
-			if(gayer != null)
+			if(victim != null)
 			{
 				if(gSwim || gCanDrink)
 					Instantiate(GameScript.gSplash, new Vector3(gPos.x, SeaScript.gLevel, gPos.z), Quaternion.identity);
 			
 				AddScore(20);
-				Feedback("You " + pFightType + " " + gayer.pName );
-				int gayid = gayer.pID;
-				gayer.Hurt(GameScript.gID, pKillPower.pFloat);
+				Feedback("You " + pFightType + " " + victim.pName );
+				victim.Hurt(GameScript.gID, pKillPower.pFloat);
 				gState = "fight";
 				
 				gAudio.clip = pFightSound;
@@ -1101,7 +1099,7 @@ public class GoodyScript : MonoBehaviour
 				gAudio.Play();
 				
 				if(GameScript.gMultiPlayer)
-					MUSScript.SubmitAttack(gayid, (int)pKillPower.pFloat, pFightType, (int)pRadius.pFloat);
+					MUSScript.SubmitAttack(victim.pID, (int)pKillPower.pFloat, pFightType, (int)pRadius.pFloat);
 				
 				return true;
 			}
@@ -1205,9 +1203,9 @@ public class GoodyScript : MonoBehaviour
 	//===================================================================
 	public static bool ICanEat(string nFood)
 	{
-		foreach(string fod in gDiet)
+		foreach(string food in gDiet)
 		{
-			if(fod == nFood)
+			if(food == nFood)
 				return true;
 		}
 		
