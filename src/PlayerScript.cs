@@ -61,8 +61,8 @@ public class PlayerScript : MonoBehaviour
 			// degrees of the camera's view direction.
 			if((vCamFwds - vDiff).magnitude < 1)
 			{
-				Vector3 vHight = pPos + new Vector3(0, 0.15f, 0);
-				return GoodyScript.gCam.camera.WorldToScreenPoint(vHight);
+				Vector3 vHeadPos = pPos + new Vector3(0, 0.15f, 0);
+				return GoodyScript.gCam.camera.WorldToScreenPoint(vHeadPos);
 			}
 		}
 		// (0, 0) means off screen or airborne; callers have to treat it as "no point".
@@ -76,7 +76,7 @@ public class PlayerScript : MonoBehaviour
 	/// </summary>
 	protected void BoneStuff()
 	{
-		Vector3 vDonk = new Vector3(pPos.x, SeaScript.gLevel + 0.1f, pPos.z);
+		Vector3 vDeepPos = new Vector3(pPos.x, SeaScript.gLevel + 0.1f, pPos.z);
 		
 		if(pSwim)
 		{
@@ -87,11 +87,11 @@ public class PlayerScript : MonoBehaviour
 				vBSpeed = pWalkBoneSpeed;
 			}
 			
-			int vDewit = DoBones("swim", vBSpeed);
+			int vCont = DoBones("swim", vBSpeed);
 			
-			if(vDewit == 1)
+			if(vCont == 1)
 			{
-				Instantiate(GameScript.gSwish, vDonk, Quaternion.identity);
+				Instantiate(GameScript.gSwish, vDeepPos, Quaternion.identity);
 			}
 			
 			pAwake = 3;
@@ -103,12 +103,12 @@ public class PlayerScript : MonoBehaviour
 		}
 		else if(pRun)
 		{
-			int vDewit = DoBones("run", pRunBoneSpeed);
-			if(vDewit == 1)
+			int vCont = DoBones("run", pRunBoneSpeed);
+			if(vCont == 1)
 			{
 				if(pCanDrink)
 				{
-					Instantiate(GameScript.gSplash, vDonk, Quaternion.identity);
+					Instantiate(GameScript.gSplash, vDeepPos, Quaternion.identity);
 				}
 				else
 				{
@@ -119,12 +119,12 @@ public class PlayerScript : MonoBehaviour
 		}
 		else if(pTurn || pWalk)
 		{
-			int vDewit = DoBones("walk", pWalkBoneSpeed);	
-			if(vDewit == 1)
+			int vCont = DoBones("walk", pWalkBoneSpeed);	
+			if(vCont == 1)
 			{
 				if(pCanDrink)
 				{
-					Instantiate(GameScript.gSwish, vDonk, Quaternion.identity);
+					Instantiate(GameScript.gSwish, vDeepPos, Quaternion.identity);
 				}
 			}
 			pAwake = 3;
@@ -266,8 +266,8 @@ public class PlayerScript : MonoBehaviour
 	{
 		if(nWhat == "water")
 		{
-			Vector3 vHeart = new Vector3(pPos.x, SeaScript.gLevel + 0.1f, pPos.z);
-			Instantiate(GameScript.gSwish, vHeart, Quaternion.identity);
+			Vector3 vDeepPos = new Vector3(pPos.x, SeaScript.gLevel + 0.1f, pPos.z);
+			Instantiate(GameScript.gSwish, vDeepPos, Quaternion.identity);
 			pState = "eat";
 		}
 		else
@@ -498,7 +498,6 @@ public class PlayerScript : MonoBehaviour
 	
 	public static PlayerScript Find(int nID)
 	{
-		PlayerScript vWho = null;
 		foreach(PlayerScript vPlayer in gPlayers)
 		{
 			if(vPlayer.pID == nID)
@@ -506,7 +505,7 @@ public class PlayerScript : MonoBehaviour
 				return vPlayer;	
 			}
 		}
-		return vWho;
+		return null;
 	}
 
 	public static void Reset()
