@@ -1,8 +1,5 @@
 using System.Collections;
-using ExitGames.Client.Photon.LitePeer.Examples;
-using ExitGames.Client.Photon;
 using UnityEngine;
-using Hashtable = System.Collections.Hashtable;
 
 public class MUPlayerScript : PlayerScript {
 	
@@ -52,17 +49,17 @@ public class MUPlayerScript : PlayerScript {
 		pPos = GameScript.RepeatPos(pPos);
 		pTarPos = GameScript.GetOffsetPos(pTarPos,pPos);
 		
-		Vector3 pDif = pTarPos - pPos;
-		Vector3 pRotDif = pTarRot - pRot;
+		Vector3 vDif = pTarPos - pPos;
+		Vector3 vRotDif = pTarRot - pRot;
 		
-		float pF = pFrame *3;
-		if(pF >1){pF = 1;}
+		float vF = pFrame *3;
+		if(vF >1){vF = 1;}
 		
-		pPos += pDif * pF;
-		pRot += pRotDif * pF;
+		pPos += vDif * vF;
+		pRot += vRotDif * vF;
 		
 		
-		pDif.y = 0;
+		vDif.y = 0;
 		
 		if (pState == "fight" ) {
 			Fight();
@@ -90,17 +87,17 @@ public class MUPlayerScript : PlayerScript {
 	
 	public override void Die (){
 	
-		string pKiller = string.Empty;
-		if (this.pKiller == GameScript.gID ){
-			pKiller = "You";
+		string vKiller = string.Empty;
+		if (pKiller == GameScript.gID ){
+			vKiller = "You";
 		} else{
 			
 			
-			PlayerScript pClass = PlayerScript.Find(this.pKiller);
-			pKiller = "Natural selection";
-			if (pClass != null && pClass != this){pKiller = pClass.pName;}
+			PlayerScript vKillerScript = PlayerScript.Find(pKiller);
+			vKiller = "Natural selection";
+			if (vKillerScript != null && vKillerScript != this){vKiller = vKillerScript.pName;}
 		}
-		GoodyScript.Feedback(pKiller+ " killed " + pName);
+		GoodyScript.Feedback(vKiller+ " killed " + pName);
 		RemovePlayer();
 		DropCorpse();
 	}
@@ -109,7 +106,7 @@ public class MUPlayerScript : PlayerScript {
 	public override void NewStuff (Hashtable nData){
 		
 		pName = (string)nData["name"];
-		string pSpecie = (string)nData["species"];
+		string vSpecies = (string)nData["species"];
 		pHitFloor = (bool)nData["hitfloor"];
 		pSwim = (bool)nData["swim"];
 		pCanDrink = (bool)nData["candrink"];
@@ -120,59 +117,59 @@ public class MUPlayerScript : PlayerScript {
 
 		pMUSTime = pFullTime;
 		
-		float pRotual = (pRot - pTarRot).magnitude;
-		float pPosual = (pTarPos - pPos).magnitude;
+		float vRotDist = (pRot - pTarRot).magnitude;
+		float vPosDist = (pTarPos - pPos).magnitude;
 
-		pRun = pPosual > pWalkSpeed /2;
-		pTurn = pRotual > 5;
-		pWalk = pPosual > 0.1;
+		pRun = vPosDist > pWalkSpeed /2;
+		pTurn = vRotDist > 5;
+		pWalk = vPosDist > 0.1;
 		
-		if(pSpecie != pSpecies){
+		if(vSpecies != pSpecies){
 			RemovePlayer();
-			ChangeSpecies(pSpecie);
+			ChangeSpecies(vSpecies);
 		}
 	}
 	
 	void ChangeSpecies (string nSpecies){
-		Hashtable pData = new Hashtable();
-		pData = MUSScript.VecToHash(pData,pPos,"p");
-		pData = MUSScript.VecToHash(pData,pRot,"r");
-		pData.Add("tarpos",pTarPos);
-		pData.Add("tarrot",pTarRot);
-		pData.Add("candrink",pCanDrink);
-		pData.Add("swim",pSwim);
-		pData.Add("hitfloor",pHitFloor);
-		pData.Add("gender",pGender);
-		pData.Add("name",pName);
-		pData.Add("species",nSpecies);
-		pData.Add("playerid" , pID);
+		Hashtable vData = new Hashtable();
+		vData = MUSScript.VecToHash(vData,pPos,"p");
+		vData = MUSScript.VecToHash(vData,pRot,"r");
+		vData.Add("tarpos",pTarPos);
+		vData.Add("tarrot",pTarRot);
+		vData.Add("candrink",pCanDrink);
+		vData.Add("swim",pSwim);
+		vData.Add("hitfloor",pHitFloor);
+		vData.Add("gender",pGender);
+		vData.Add("name",pName);
+		vData.Add("species",nSpecies);
+		vData.Add("playerid" , pID);
 		Instantiate(GameScript.gSmoke,pPos,Quaternion.identity);
-		MUPlayerScript.NewMUPlayer(pData);
+		MUPlayerScript.NewMUPlayer(vData);
 	}
 	
 	public static void  NewMUPlayer (Hashtable nData){
 		
-		string pSpecie = (string)nData["species"];
-		Vector3 pPos = MUSScript.StringToVector3(string.Empty + nData["px"],string.Empty + nData["py"],string.Empty + nData["pz"]);
-		Vector3 pRot = MUSScript.StringToVector3(string.Empty + nData["rx"],string.Empty + nData["ry"],string.Empty + nData["rz"]);
+		string vSpecies = (string)nData["species"];
+		Vector3 vPos = MUSScript.StringToVector3(string.Empty + nData["px"],string.Empty + nData["py"],string.Empty + nData["pz"]);
+		Vector3 vRot = MUSScript.StringToVector3(string.Empty + nData["rx"],string.Empty + nData["ry"],string.Empty + nData["rz"]);
 		
-		int pSpecieNum = GameScript.GetSpeciesNum(pSpecie);	
-		GameObject pMUPlayer = GameScript.gMUPlayerPrefabs[pSpecieNum];
-		GameObject pPlayer = Instantiate(pMUPlayer,pPos,Quaternion.identity) as GameObject;
-		MUPlayerScript pPlayerScript = (MUPlayerScript)pPlayer.GetComponent("MUPlayerScript");
-		pPlayerScript.pID = (int)nData["playerid"];
-		pPlayerScript.pSpecies = pSpecie;
-		pPlayerScript.NewStuff(nData);
-		pPlayerScript.pRot = pRot;
+		int vSpeciesNum = GameScript.GetSpeciesNum(vSpecies);	
+		GameObject vPrefab = GameScript.gMUPlayerPrefabs[vSpeciesNum];
+		GameObject vPlayer = Instantiate(vPrefab,vPos,Quaternion.identity) as GameObject;
+		MUPlayerScript vPlayerScript = (MUPlayerScript)vPlayer.GetComponent("MUPlayerScript");
+		vPlayerScript.pID = (int)nData["playerid"];
+		vPlayerScript.pSpecies = vSpecies;
+		vPlayerScript.NewStuff(nData);
+		vPlayerScript.pRot = vRot;
 		
-		PlayerScript.gPlayers.Add(pPlayerScript);
+		PlayerScript.gPlayers.Add(vPlayerScript);
 	}
 	
 	void RemovePlayer () {
 		Hide();
 
 		Destroy(gameObject);
-		BabyScript pBaby = BabyScript.Find (pID);
-		if(pBaby !=null){pBaby.Orphan(pID);}
+		BabyScript vBaby = BabyScript.Find (pID);
+		if(vBaby !=null){vBaby.Orphan(pID);}
 	}
 }
