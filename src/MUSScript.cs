@@ -128,19 +128,19 @@ public static MUSScript gMUS;
 //////////////////////////////////////
 public static void SubmitEat(string nWhat){
 	
-	Hashtable pData = new Hashtable();
-	pData.Add("what",nWhat);
-	Peer.OpRaiseEvent(EAT,pData, reliable);
+	Hashtable vData = new Hashtable();
+	vData.Add("what",nWhat);
+	Peer.OpRaiseEvent(EAT,vData, reliable);
 }
 
 public static void SubmitAttack(int nID,int nHurt,string nHitBy,float nRadius){
 	
-	Hashtable pData = new Hashtable();
-	pData.Add("recipient",nID);
-	pData.Add("hurt",nHurt);
-	pData.Add("hitby",nHitBy);
-	pData.Add("radius" , FloatToString(nRadius));
-	Peer.OpRaiseEvent(ATTACK,pData,reliable);
+	Hashtable vData = new Hashtable();
+	vData.Add("recipient",nID);
+	vData.Add("hurt",nHurt);
+	vData.Add("hitby",nHitBy);
+	vData.Add("radius" , FloatToString(nRadius));
+	Peer.OpRaiseEvent(ATTACK,vData,reliable);
 }
 
 public static void SubmitBaby(Hashtable nData){
@@ -148,10 +148,10 @@ public static void SubmitBaby(Hashtable nData){
 }
 
 public static void SubmitBabyLove(int nID,string nLoveType){
-	Hashtable pData = new Hashtable();
-	pData.Add("recipient",nID);
-	pData.Add("lovetype",nLoveType);
-	Peer.OpRaiseEvent(BABYLOVE,pData, reliable);
+	Hashtable vData = new Hashtable();
+	vData.Add("recipient",nID);
+	vData.Add("lovetype",nLoveType);
+	Peer.OpRaiseEvent(BABYLOVE,vData, reliable);
 }
 
 public static void SubmitAdopt(Hashtable nData){
@@ -167,25 +167,25 @@ public static void SubmitMoveBaby(Hashtable nData){
 }
 
 public static void SubmitLove(int nID,string nLoveType){
-	Hashtable pData = new Hashtable();
-	pData.Add("recipient",nID);
-	pData.Add("lovetype",nLoveType);
-	Peer.OpRaiseEvent(LOVE,pData, reliable);
+	Hashtable vData = new Hashtable();
+	vData.Add("recipient",nID);
+	vData.Add("lovetype",nLoveType);
+	Peer.OpRaiseEvent(LOVE,vData, reliable);
 }
 
 public static void SubmitHack(int nID){
 	if(Application.platform == RuntimePlatform.WindowsEditor){
-		Hashtable pData = new Hashtable();
-		pData.Add("recipient",nID);
-		Peer.OpRaiseEvent(HACK,pData, reliable);
+		Hashtable vData = new Hashtable();
+		vData.Add("recipient",nID);
+		Peer.OpRaiseEvent(HACK,vData, reliable);
 	}
 }
 
 public static void SubmitTalk(string nmessage){
 	
-	Hashtable pData = new Hashtable();
-	pData.Add("talk",nmessage);
-	Peer.OpRaiseEvent(TALK,pData, reliable);
+	Hashtable vData = new Hashtable();
+	vData.Add("talk",nmessage);
+	Peer.OpRaiseEvent(TALK,vData, reliable);
 }
 
 public static void SubmitDead(int nID,string nString){
@@ -205,9 +205,9 @@ public static void SubmitFood(Hashtable nData){
 	
 public static void SubmitGrass(int nGrass){
 	
-	Hashtable pData = new Hashtable();
-	pData.Add("grass",nGrass);
-	Peer.OpRaiseEvent(GRASS,pData,reliable);
+	Hashtable vData = new Hashtable();
+	vData.Add("grass",nGrass);
+	Peer.OpRaiseEvent(GRASS,vData,reliable);
 }
 
 public static void SubmitMeat(Hashtable nData){
@@ -239,7 +239,7 @@ public virtual void OnEvent(EventData photonEvent){
 		int actorNum = 0;
 		PlayerScript player = null;
 		int recipient = 0;
-		Hashtable neutronEvent = new Hashtable();
+		Hashtable eventData = new Hashtable();
 		
 		if (photonEvent.Parameters.ContainsKey(ACTORNR)){
 			actorNum = (int)photonEvent[ACTORNR];
@@ -247,120 +247,117 @@ public virtual void OnEvent(EventData photonEvent){
 		}
 		
 		if (photonEvent.Parameters.ContainsKey(DATA)){
-			neutronEvent = (Hashtable)photonEvent[DATA];	
-			neutronEvent.Add("playerid",actorNum);	
+			eventData = (Hashtable)photonEvent[DATA];	
+			eventData.Add("playerid",actorNum);	
 		}
 		
-		if (neutronEvent.ContainsKey("recipient")) {recipient = (int)neutronEvent["recipient"];}
+		if (eventData.ContainsKey("recipient")) {recipient = (int)eventData["recipient"];}
 		
 		byte eventCode = photonEvent.Code;
 		
 		if(player != null){
-			string pName = player.pName;
+			string vName = player.pName;
 				
 				switch(eventCode){
 					
 					
 					case TALK:
 						player.Talk();
-						string pTalk = string.Empty + neutronEvent["talk"];
-						GoodyScript.Feedback(pTalk);
+						GoodyScript.Feedback(string.Empty + eventData["talk"]);
 						break;
 					
 					case WHERE:
-						player.NewStuff(neutronEvent);
+						player.NewStuff(eventData);
 							if(!FrontMenuScript.LongEnough(player.pName)){SubmitHack(player.pID);}
 						break;
 						
 					case MEAT:
 						player.Eat("meat");
-						MeatScript pBlobbity = MeatScript.FindMeats( (int)neutronEvent["meatid"]);
-						if (pBlobbity != null)	{
-							pBlobbity.NewStuff(neutronEvent);
+						MeatScript vMeat = MeatScript.FindMeats( (int)eventData["meatid"]);
+						if (vMeat != null)	{
+							vMeat.NewStuff(eventData);
 						} else {
-							MeatScript.NewMeat(neutronEvent);
+							MeatScript.NewMeat(eventData);
 						}
 						break;
 											
 					case GRASS:
 						player.Eat("grass");
-						GrassScript.MUSGrass((int)neutronEvent["grass"]);
+						GrassScript.MUSGrass((int)eventData["grass"]);
 						break;	
 						
 					case EAT:
-						string pWhat = (string)neutronEvent["what"];
-						player.Eat(pWhat);
+						player.Eat((string)eventData["what"]);
 						break;		
 						
 					case ATTACK:
 						
-						int pHurt = (int)neutronEvent["hurt"];
-						bool pCheck = true;
+						int vHurt = (int)eventData["hurt"];
+						bool vCheck = true;
 						
-						if (neutronEvent.ContainsKey ("radius")){
-							float pRadius = MUSScript.StringToFloat(string.Empty + neutronEvent["radius"]);					
-							pCheck = player.ValidateBite(pHurt,pRadius);
+						if (eventData.ContainsKey ("radius")){
+							float vRadius = StringToFloat(string.Empty + eventData["radius"]);					
+							vCheck = player.ValidateBite(vHurt,vRadius);
 						}
 						
-						if(!pCheck){
+						if(!vCheck){
 							SubmitHack(actorNum);
 							break;
 						}				
 																										
 						player.Attack();
 						
-						string pHitBy = (string)neutronEvent["hitby"];		
+						string vHitBy = (string)eventData["hitby"];		
 						if (recipient == GameScript.gID){
-							GoodyScript.Hurt(pHurt,actorNum);
-							GoodyScript.Feedback(pName + " " + pHitBy + " you");	
+							GoodyScript.Hurt(vHurt,actorNum);
+							GoodyScript.Feedback(vName + " " + vHitBy + " you");	
 						} else {
-							PlayerScript pTarget = PlayerScript.Find(recipient);
-							if (pTarget != null){
-								pTarget.Hurt(actorNum,0);
-								GoodyScript.Feedback(pName + " " + pHitBy + " " + pTarget.pName);
+							PlayerScript vTarget = PlayerScript.Find(recipient);
+							if (vTarget != null){
+								vTarget.Hurt(actorNum,0);
+								GoodyScript.Feedback(vName + " " + vHitBy + " " + vTarget.pName);
 							}					
 						}
 						break;
 						
 					case BABY:
-						int pBabyID = (int)neutronEvent["baby"];
-						BabyScript pBaby = BabyScript.Find(pBabyID);
-						if(pBaby != null){
-							pBaby.NewStuff(neutronEvent);
+						BabyScript vBaby = BabyScript.Find((int)eventData["baby"]);
+						if(vBaby != null){
+							vBaby.NewStuff(eventData);
 						} else {
-							BabyScript.NewBaby(neutronEvent);
+							BabyScript.NewBaby(eventData);
 						}
 						break;
 						
 					case BABYLOVE:
 						player.Love();
-						BabyScript pMommy = BabyScript.Find(recipient);
-						if (pMommy != null){
-							pMommy.BeLoved(actorNum);
+						BabyScript vLovedBaby = BabyScript.Find(recipient);
+						if (vLovedBaby != null){
+							vLovedBaby.BeLoved(actorNum);
 						}
 						break;
 				
 					case ADOPT:
-						BabyScript pAdoptMeat = BabyScript.Find(recipient);
-						if(pAdoptMeat !=null){
-							pAdoptMeat.pID = actorNum;
-							GoodyScript.Feedback(pAdoptMeat.pName + " will be looked after by " + pName);
-							pAdoptMeat.pName = player.pName;
+						BabyScript vAdoptee = BabyScript.Find(recipient);
+						if(vAdoptee !=null){
+							vAdoptee.pID = actorNum;
+							GoodyScript.Feedback(vAdoptee.pName + " will be looked after by " + vName);
+							vAdoptee.pName = player.pName;
 						}
 						break;
 				
                     case REARBABY:
-						BabyScript pRearMe = BabyScript.Find(recipient);
-						if(pRearMe !=null){
-							pRearMe.MURear();
+						BabyScript vRearBaby = BabyScript.Find(recipient);
+						if(vRearBaby !=null){
+							vRearBaby.MURear();
 						}
 						break;
 								
                     case MOVEBABY:
-                        BabyScript pMoveBaby = BabyScript.Find(recipient);
-                        if(pMoveBaby != null){
-                        	Vector3 pMovePos = StringToVector3(string.Empty + neutronEvent["px"],string.Empty + neutronEvent["py"],string.Empty + neutronEvent["pz"]);
-							pMoveBaby.ForceMoveTo(pMovePos);
+                        BabyScript vMoveBaby = BabyScript.Find(recipient);
+                        if(vMoveBaby != null){
+                        	Vector3 vMovePos = StringToVector3(string.Empty + eventData["px"],string.Empty + eventData["py"],string.Empty + eventData["pz"]);
+							vMoveBaby.ForceMoveTo(vMovePos);
                         }
                         break;
 				
@@ -368,11 +365,11 @@ public virtual void OnEvent(EventData photonEvent){
                         player.Love();
 						if (recipient == GameScript.gID){
 							GoodyScript.BeLoved(actorNum);
-							GoodyScript.Feedback(pName + " nozzled you");	
+							GoodyScript.Feedback(vName + " nozzled you");	
 						} else {
-							PlayerScript pLoved = PlayerScript.Find(recipient);
-							if (pLoved != null){
-								pLoved.BeLoved(actorNum);
+							PlayerScript vLoved = PlayerScript.Find(recipient);
+							if (vLoved != null){
+								vLoved.BeLoved(actorNum);
 							}					
 						}
 						break;
@@ -396,18 +393,18 @@ public virtual void OnEvent(EventData photonEvent){
 				
 			switch (eventCode){
 				case WHERE :		
-					PlayerScript pNew = PlayerScript.Find(actorNum);
-					if (pNew == null && GameScript.gState == "Play") {
-						MUPlayerScript.NewMUPlayer(neutronEvent);
-						GoodyScript.Feedback( (string)neutronEvent["name"] + " is here");
+					PlayerScript vPlayer = PlayerScript.Find(actorNum);
+					if (vPlayer == null && GameScript.gState == "Play") {
+						MUPlayerScript.NewMUPlayer(eventData);
+						GoodyScript.Feedback( (string)eventData["name"] + " is here");
 						SubmitAboutMe();
 					}
 					break;
 				case RLUPDATE :
-					gMUS.RoomsToLists(neutronEvent);
+					gMUS.RoomsToLists(eventData);
 					break;
 				case RLSTART :
-					gMUS.RoomsToLists(neutronEvent);
+					gMUS.RoomsToLists(eventData);
 					break;
 			}
 		}	
@@ -440,15 +437,15 @@ public virtual void OnOperationResponse(OperationResponse operationResponse)	{
 }	
 
 
-	public static void HashtableToConsole(Hashtable neutronEvent){
-		if(neutronEvent == null){
+	public static void HashtableToConsole(Hashtable eventData){
+		if(eventData == null){
 		return ;
 		}
 		
 		string thehash=string.Empty;
-        foreach (object key in neutronEvent.Keys)
+        foreach (object key in eventData.Keys)
         {  
-			thehash +="("+ key +"="+ neutronEvent[key] +")*";
+			thehash +="("+ key +"="+ eventData[key] +")*";
 		
 		}
 		Debug.Log("thehash="+thehash);	
@@ -459,7 +456,7 @@ public virtual void OnOperationResponse(OperationResponse operationResponse)	{
 		if(nIndex + nHowmany > pRoomIDs.Length){
 			nIndex= pRoomIDs.Length - nHowmany;
 		}
-		string[] gimme = new string[nHowmany];
+		string[] rooms = new string[nHowmany];
 		
 		for(int i = nIndex; i < nHowmany + nIndex;  i++){	
 		string roomData = string.Empty;
@@ -468,22 +465,22 @@ public virtual void OnOperationResponse(OperationResponse operationResponse)	{
 				? pRoomIDs[i]+ "...FULL"
 				:pRoomIDs[i] + "..." + pRoomCounts[i].ToString() + "/" + pMaxPlayers.ToString();
 			}
-			gimme[i-nIndex] = roomData;
+			rooms[i-nIndex] = roomData;
 		}
-		return gimme;
+		return rooms;
 	}
 
-	public void RoomsToLists(Hashtable neutronEvent)
+	public void RoomsToLists(Hashtable eventData)
     {
-        foreach (object key in neutronEvent.Keys)
+        foreach (object key in eventData.Keys)
         {
-            string num = string.Empty + ((key != null) ? key.ToString() : null);
-            int roomCount = System.Convert.ToInt32(neutronEvent[key]);
-            for (int i = 0; i < MUSScript.pRoomIDs.Length; i++)
+            string num = string.Empty + key;
+            int roomCount = System.Convert.ToInt32(eventData[key]);
+            for (int i = 0; i < pRoomIDs.Length; i++)
             {
-                if (MUSScript.pRoomIDs[i] == string.Empty + num)
+                if (pRoomIDs[i] == num)
                 {
-                    MUSScript.pRoomCounts[i] = roomCount;
+                    pRoomCounts[i] = roomCount;
 				}
 			}
         }
@@ -494,17 +491,17 @@ public virtual void OnOperationResponse(OperationResponse operationResponse)	{
      	pRoomCounts = new int[nLength];
      	
      	int landIndex;
-		int pLandScapeIndex = GameScript.gLandScapes.Length;		
+		int vLandScapeCount = GameScript.gLandScapes.Length;		
 		landIndex = 1;     	
      	for (int i = 0; i < pRoomIDs.Length; i++) {
      		
-			int pLandIndex = i % pLandScapeIndex;
-			string pLandScape = GameScript.gLandScapes[pLandIndex];
+			int vLandIndex = i % vLandScapeCount;
+			string vLandScape = GameScript.gLandScapes[vLandIndex];
 
-     			pRoomIDs[i] = string.Empty + pLandScape + landIndex.ToString();
+     			pRoomIDs[i] = vLandScape + landIndex.ToString();
 
      		pRoomCounts[i] = 0;
-     		if(pLandIndex == pLandScapeIndex - 1){landIndex ++;}
+     		if(vLandIndex == vLandScapeCount - 1){landIndex ++;}
      		
      	}
 	}
@@ -512,22 +509,17 @@ public virtual void OnOperationResponse(OperationResponse operationResponse)	{
 		public static void JoinRoom(int nRoomNum) {
 			
 			 pRoomNum = nRoomNum;
-			 string pRoomName = pRoomIDs[pRoomNum];
+			 string vRoomName = pRoomIDs[pRoomNum];
 			 
 			
 			 for(int i = 0;i<GameScript.gLandScapes.Length;i++){
-			 	if(FrontMenuScript.ContainsString(pRoomName , GameScript.gLandScapes[i])){
+			 	if(FrontMenuScript.ContainsString(vRoomName , GameScript.gLandScapes[i])){
 			 		GameScript.gLandScape = GameScript.gLandScapes[i];
 			 	}
 			 }
 			    
 
 			 
-			Hashtable filterHashtable = new Hashtable();
-			
-			filterHashtable.Add((byte)4,pRoomName);
-			filterHashtable.Add((byte)5,LobbyForGame);
-			
 				Peer.OpJoinFromLobby(pRoomIDs[pRoomNum],LobbyForGame,null,false);
 				STATE_CURRENT = "joining";
 		}
@@ -600,43 +592,40 @@ switch (statusCode){
 }
 
 	public static Vector3 StringToVector3(string nX , string nY , string nZ){
-		System.Globalization.CultureInfo pGlob = new System.Globalization.CultureInfo("en-US");
-		Vector3 pPos = new Vector3(0,0,0);
+		System.Globalization.CultureInfo vGlob = new System.Globalization.CultureInfo("en-US");
+		Vector3 vPos = new Vector3(0,0,0);
 		if (nX != string.Empty){
-			pPos.x = float.Parse(nX,pGlob);
-			pPos.y = float.Parse(nY,pGlob);
-			pPos.z = float.Parse(nZ,pGlob);
+			vPos.x = float.Parse(nX,vGlob);
+			vPos.y = float.Parse(nY,vGlob);
+			vPos.z = float.Parse(nZ,vGlob);
 		} else {
 			Debug.Log("bummer in vectorland");
 		}
-		return pPos;
+		return vPos;
 	}
 	
 	public static float StringToFloat(string nNum){
-		System.Globalization.CultureInfo pGlob = new System.Globalization.CultureInfo("en-US");
-		float pNum = float.Parse(nNum,pGlob);
-		return pNum;
+		System.Globalization.CultureInfo vGlob = new System.Globalization.CultureInfo("en-US");
+		return float.Parse(nNum,vGlob);
 	}
 	
 	public static string FloatToString(float nNum){
-		System.Globalization.CultureInfo pGlob = new System.Globalization.CultureInfo("en-US");
-		string pNum = nNum.ToString(pGlob);	
-		return pNum;
+		System.Globalization.CultureInfo vGlob = new System.Globalization.CultureInfo("en-US");
+		return nNum.ToString(vGlob);
 	}
 	
 	public static Hashtable VecToHash (Hashtable nData, Vector3 nVec, string nString ){
 
-		System.Globalization.CultureInfo pGlob = new System.Globalization.CultureInfo("en-US");
+		System.Globalization.CultureInfo vGlob = new System.Globalization.CultureInfo("en-US");
 		
-		nData.Add(nString + "x", nVec.x.ToString(pGlob));
-		nData.Add(nString + "y", nVec.y.ToString(pGlob));
-		nData.Add(nString + "z", nVec.z.ToString(pGlob));
+		nData.Add(nString + "x", nVec.x.ToString(vGlob));
+		nData.Add(nString + "y", nVec.y.ToString(vGlob));
+		nData.Add(nString + "z", nVec.z.ToString(vGlob));
 		return nData;
 	}
 	
 	public static long GetServerTime (){
-		long h = Peer.ServerTimeInMilliSeconds;
-		gOldServerTime = h;
+		gOldServerTime = Peer.ServerTimeInMilliSeconds;
 		return gOldServerTime;
 	}
 	
