@@ -130,8 +130,6 @@ public class FrontMenuScript : MonoBehaviour {
 
 		Rect lButtonRect = new Rect(lW - lW*0.39f, lH - pChoices.Length *lRowHeight, lW*0.38f, lH*0.07f);
 
-		int lInc = 0;
-
 		Rect lMenuRect = lButtonRect;
 
 		if(GameScript.gState == "Choose Name" || GameScript.gState ==  "Game Over") {
@@ -162,8 +160,6 @@ public class FrontMenuScript : MonoBehaviour {
 			pMenuText += "You roam the primal forest.\n\n ";
 			pMenuText += "Explore graze and hunt to survive.\n ";
 			pMenuText += "Beta_0.38\n ";
-
-			lInc += 60;
 			
 			if(gAndroid && gLite) {	
 				pChoices = new string[]{"Full Game", "MultiPlayer", "Practice", "Help", "Options", "Scores", "More Games"};
@@ -239,7 +235,6 @@ public class FrontMenuScript : MonoBehaviour {
 			pAllowed = new bool[]{true, true, true};
 
 			pMenuText += "Use These settings to balance\n looks and speed\n";
-			lInc += 60;
 
 			if(pButChosen == "Resolution") {
 				GameScript.gState = "Resolution";
@@ -346,8 +341,6 @@ public class FrontMenuScript : MonoBehaviour {
 			pMenuText += "Important:\n";
 			pMenuText += "Not for Internet Explorer users.";
 
-			lInc += 60;
-
 			pChoices = new string[]{"320x240", "640x480", "800x600", "1024x768", "1400x900", "Back"};
 			pButtons = new Texture[]{null, null, null, null, null, pBack};
 			pAllowed = new bool[]{true, true, true, true, true, true};
@@ -405,7 +398,7 @@ public class FrontMenuScript : MonoBehaviour {
 			
 			
 			if(pDownload.isDone) {
-				string[] lParts = pDownload.text.Split(";"[0]);
+				string[] lParts = pDownload.text.Split(';');
 				pNames = lParts[0];
 				pScores = lParts.Length > 1 ? lParts[1] : string.Empty;
 				GameScript.gState = "HOF";
@@ -481,8 +474,6 @@ public class FrontMenuScript : MonoBehaviour {
 			
                         case "Choose Name":
 			pMenuText += "Give youself a nickname\n\n";
-			
-			lInc += 70;
 			
 			char lChar = Event.current.character;
 			if(!(lChar >= 'a' && lChar <= 'z' || lChar >= 'A' && lChar <= 'Z' || lChar >= '0' && lChar <= '9')) {
@@ -667,7 +658,7 @@ public class FrontMenuScript : MonoBehaviour {
 
 		for(int i = 0; i < nNum; i++) {
 			if(nString.Length >i) {
-				if(string.Empty + nString[i] != "\n"){
+				if(nString[i] != '\n'){
 					lNewString += nString[i];
 				}
 			}
@@ -679,134 +670,9 @@ public class FrontMenuScript : MonoBehaviour {
 
 		string lKey = "!#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[]^`abcdefghijklmnopqrstuvwxyz{|}~";
 
-		lKey += char.ConvertFromUtf32(127);
-		lKey += char.ConvertFromUtf32(128);
-		lKey += char.ConvertFromUtf32(129);
-		lKey += char.ConvertFromUtf32(130);
-		lKey += char.ConvertFromUtf32(131);
-		lKey += char.ConvertFromUtf32(132);
-		lKey += char.ConvertFromUtf32(133);
-		lKey += char.ConvertFromUtf32(134);
-		lKey += char.ConvertFromUtf32(135);
-		lKey += char.ConvertFromUtf32(136);
-		lKey += char.ConvertFromUtf32(137);
-		lKey += char.ConvertFromUtf32(138);
-		lKey += char.ConvertFromUtf32(139);
-		lKey += char.ConvertFromUtf32(140);
-		lKey += char.ConvertFromUtf32(141);
-		lKey += char.ConvertFromUtf32(142);
-		lKey += char.ConvertFromUtf32(143);
-		lKey += char.ConvertFromUtf32(144);
-		lKey += char.ConvertFromUtf32(145);
-		lKey += char.ConvertFromUtf32(146);
-		lKey += char.ConvertFromUtf32(147);
-		lKey += char.ConvertFromUtf32(148);
-		lKey += char.ConvertFromUtf32(149);
-		lKey += char.ConvertFromUtf32(150);
-		lKey += char.ConvertFromUtf32(151);
-		lKey += char.ConvertFromUtf32(152);
-		lKey += char.ConvertFromUtf32(153);
-		lKey += char.ConvertFromUtf32(154);
-		lKey += char.ConvertFromUtf32(155);
-		lKey += char.ConvertFromUtf32(156);
-		lKey += char.ConvertFromUtf32(157);
-		lKey += char.ConvertFromUtf32(158);
-		lKey += char.ConvertFromUtf32(159);
-		lKey += char.ConvertFromUtf32(160);
-		lKey += char.ConvertFromUtf32(161);
-		lKey += char.ConvertFromUtf32(162);
-		lKey += char.ConvertFromUtf32(163);
-		lKey += char.ConvertFromUtf32(164);
-		lKey += char.ConvertFromUtf32(165);
-		lKey += char.ConvertFromUtf32(166);
-		lKey += char.ConvertFromUtf32(167);
-		lKey += char.ConvertFromUtf32(168);
-		lKey += char.ConvertFromUtf32(169);
-		lKey += char.ConvertFromUtf32(170);
-		lKey += char.ConvertFromUtf32(171);
-		lKey += char.ConvertFromUtf32(172);
-		lKey += char.ConvertFromUtf32(173);
-		lKey += char.ConvertFromUtf32(174);
-		lKey += char.ConvertFromUtf32(175);
-		lKey += char.ConvertFromUtf32(176);
-		lKey += char.ConvertFromUtf32(177);
-		lKey += char.ConvertFromUtf32(178);
-		lKey += char.ConvertFromUtf32(179);
-		lKey += char.ConvertFromUtf32(180);
-		lKey += char.ConvertFromUtf32(181);
-		lKey += char.ConvertFromUtf32(182);
-		lKey += char.ConvertFromUtf32(183);
-		lKey += char.ConvertFromUtf32(184);
-		lKey += char.ConvertFromUtf32(185);
-		lKey += char.ConvertFromUtf32(186);
-		lKey += char.ConvertFromUtf32(187);
-		lKey += char.ConvertFromUtf32(188);
-		lKey += char.ConvertFromUtf32(189);
-		lKey += char.ConvertFromUtf32(190);
-		lKey += char.ConvertFromUtf32(191);
-		lKey += char.ConvertFromUtf32(192);
-		lKey += char.ConvertFromUtf32(193);
-		lKey += char.ConvertFromUtf32(194);
-		lKey += char.ConvertFromUtf32(195);
-		lKey += char.ConvertFromUtf32(196);
-		lKey += char.ConvertFromUtf32(197);
-		lKey += char.ConvertFromUtf32(198);
-		lKey += char.ConvertFromUtf32(199);
-		lKey += char.ConvertFromUtf32(200);
-		lKey += char.ConvertFromUtf32(201);
-		lKey += char.ConvertFromUtf32(202);
-		lKey += char.ConvertFromUtf32(203);
-		lKey += char.ConvertFromUtf32(204);
-		lKey += char.ConvertFromUtf32(205);
-		lKey += char.ConvertFromUtf32(206);
-		lKey += char.ConvertFromUtf32(207);
-		lKey += char.ConvertFromUtf32(208);
-		lKey += char.ConvertFromUtf32(209);
-		lKey += char.ConvertFromUtf32(210);
-		lKey += char.ConvertFromUtf32(211);
-		lKey += char.ConvertFromUtf32(212);
-		lKey += char.ConvertFromUtf32(213);
-		lKey += char.ConvertFromUtf32(214);
-		lKey += char.ConvertFromUtf32(215);
-		lKey += char.ConvertFromUtf32(216);
-		lKey += char.ConvertFromUtf32(217);
-		lKey += char.ConvertFromUtf32(218);
-		lKey += char.ConvertFromUtf32(219);
-		lKey += char.ConvertFromUtf32(220);
-		lKey += char.ConvertFromUtf32(221);
-		lKey += char.ConvertFromUtf32(222);
-		lKey += char.ConvertFromUtf32(223);
-		lKey += char.ConvertFromUtf32(224);
-		lKey += char.ConvertFromUtf32(225);
-		lKey += char.ConvertFromUtf32(226);
-		lKey += char.ConvertFromUtf32(227);
-		lKey += char.ConvertFromUtf32(228);
-		lKey += char.ConvertFromUtf32(229);
-		lKey += char.ConvertFromUtf32(230);
-		lKey += char.ConvertFromUtf32(231);
-		lKey += char.ConvertFromUtf32(232);
-		lKey += char.ConvertFromUtf32(233);
-		lKey += char.ConvertFromUtf32(234);
-		lKey += char.ConvertFromUtf32(235);
-		lKey += char.ConvertFromUtf32(236);
-		lKey += char.ConvertFromUtf32(237);
-		lKey += char.ConvertFromUtf32(238);
-		lKey += char.ConvertFromUtf32(239);
-		lKey += char.ConvertFromUtf32(240);
-		lKey += char.ConvertFromUtf32(241);
-		lKey += char.ConvertFromUtf32(242);
-		lKey += char.ConvertFromUtf32(243);
-		lKey += char.ConvertFromUtf32(244);
-		lKey += char.ConvertFromUtf32(245);
-		lKey += char.ConvertFromUtf32(246);
-		lKey += char.ConvertFromUtf32(247);
-		lKey += char.ConvertFromUtf32(248);
-		lKey += char.ConvertFromUtf32(249);
-		lKey += char.ConvertFromUtf32(250);
-		lKey += char.ConvertFromUtf32(251);
-		lKey += char.ConvertFromUtf32(252);
-		lKey += char.ConvertFromUtf32(253);
-		lKey += char.ConvertFromUtf32(254);
+		for(int i = 127; i <= 254; i++) {
+			lKey += char.ConvertFromUtf32(i);
+		}
 
 
 		int lScore = 0;
@@ -880,7 +746,7 @@ public class FrontMenuScript : MonoBehaviour {
 		
 		gGuiSkin = (GUISkin) Resources.Load("GameSkin");
 		
-		string[] lWH = nString.Split(char.Parse("x"));
+		string[] lWH = nString.Split('x');
 
 		int lW = int.Parse(lWH[0]);
 		int lH = int.Parse(lWH[1]);
@@ -897,7 +763,6 @@ public class FrontMenuScript : MonoBehaviour {
 	public static void MySetQuality(int nNum) {
 		
 		QualitySettings.currentLevel = QualityLevel.Fantastic;
-		GameScript.gState= "Options";
 		
 		TreePoster.gPosterDist = 50*nNum;
 		TreePoster.gMaxDist = 100 + 50*nNum;
