@@ -247,8 +247,6 @@ public class GameScript : MonoBehaviour {
 
 		PlayerScript.Reset();
 
-		PlayerScript.Reset();
-
 		BabyScript.Reset();
 	}
 
