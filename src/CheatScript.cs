@@ -14,9 +14,7 @@ public class CheatScript : MonoBehaviour
 
     private void CheckCheat()
     {
-        // Ticks are 100 ns, so dividing by 10000 gives milliseconds to compare with game time
-        // scaled to ms.
-        float vMachineEla = (System.DateTime.Now.Ticks - pMachineTime)/10000;
+        float vMachineEla = (System.DateTime.Now.Ticks - pMachineTime)/System.TimeSpan.TicksPerMillisecond;
         float vLocalEla = (Time.time - pLocalTime) * 1000f;
 
         // If game time runs over 40% faster than wall time during a 5-second window, the player is
