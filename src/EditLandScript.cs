@@ -35,9 +35,9 @@ public class EditLandScript : BuildLandScript
         // The build runs in Update, after the GUI painting flagged it in the frame before.
         if (Build)
         {
-            long f = System.DateTime.Now.Ticks;
+            long start = System.DateTime.Now.Ticks;
             BuildIt();
-            Debug.Log("Time Elapsed::" + (System.DateTime.Now.Ticks - f) / 10000000f);
+            Debug.Log("Time Elapsed::" + (System.DateTime.Now.Ticks - start) / (float)System.TimeSpan.TicksPerSecond);
         }
         Build = false;
 
@@ -172,68 +172,68 @@ public class EditLandScript : BuildLandScript
                                                 {
                                                     // Height mode writes gBrushHeight straight into the
                                                     // red channel over the brush square.
-                                                    Rect half = UVsToCoords(u, mapRect, gBrushSize);
-                                                    Color[] done = new Color[(int)(half.width * half.height)];
-                                                    int nTo = 0;
-                                                    for (int j = 0; j < half.height; j++)
+                                                    Rect brush = UVsToCoords(u, mapRect, gBrushSize);
+                                                    Color[] pixels = new Color[(int)(brush.width * brush.height)];
+                                                    int index = 0;
+                                                    for (int j = 0; j < brush.height; j++)
                                                     {
-                                                        for (int i2 = 0; i2 < half.width; i2++)
+                                                        for (int i2 = 0; i2 < brush.width; i2++)
                                                         {
-                                                            done[nTo] = pLandTexture.GetPixel((int)(half.x + i2), (int)(half.y + j));
-                                                            done[nTo].r = gBrushHeight;
-                                                            nTo++;
+                                                            pixels[index] = pLandTexture.GetPixel((int)(brush.x + i2), (int)(brush.y + j));
+                                                            pixels[index].r = gBrushHeight;
+                                                            index++;
                                                         }
                                                     }
-                                                    pLandTexture.SetPixels((int)half.x, (int)half.y, (int)half.width, (int)half.height, done);
+                                                    pLandTexture.SetPixels((int)brush.x, (int)brush.y, (int)brush.width, (int)brush.height, pixels);
                                                     pLandTexture.Apply();
                                                     Build = true;
                                                 }
                                                 else if (pState.StartsWith("Softly"))
                                                 {
-                                                    Rect half = UVsToCoords(u, mapRect, gBrushSize);
-                                                    Color[] done = new Color[(int)(half.width * half.height)];
-                                                    int nTo = 0;
-                                                    for (int j = 0; j < half.height; j++)
+                                                    Rect brush = UVsToCoords(u, mapRect, gBrushSize);
+                                                    Color[] pixels = new Color[(int)(brush.width * brush.height)];
+                                                    int index = 0;
+                                                    for (int j = 0; j < brush.height; j++)
                                                     {
-                                                        for (int i2 = 0; i2 < half.width; i2++)
+                                                        for (int i2 = 0; i2 < brush.width; i2++)
                                                         {
-                                                            done[nTo] = pLandTexture.GetPixel((int)(half.x + i2), (int)(half.y + j));
+                                                            pixels[index] = pLandTexture.GetPixel((int)(brush.x + i2), (int)(brush.y + j));
                                                             // Only the sign of span is used. Each frame the
                                                             // value steps 0.004 toward the brush height and can
                                                             // overshoot by up to one step.
-                                                            float span = (gBrushHeight - done[nTo].r) * 0.01f;
+                                                            float span = (gBrushHeight - pixels[index].r) * 0.01f;
                                                             if (span > 0)
                                                             {
-                                                                done[nTo].r += 0.004f;
+                                                                pixels[index].r += 0.004f;
                                                             }
                                                             else
                                                             {
-                                                                done[nTo].r -= 0.004f;
+                                                                pixels[index].r -= 0.004f;
                                                             }
-                                                            nTo++;
+                                                            index++;
                                                         }
                                                     }
-                                                    pLandTexture.SetPixels((int)half.x, (int)half.y, (int)half.width, (int)half.height, done);
+                                                    pLandTexture.SetPixels((int)brush.x, (int)brush.y, (int)brush.width, (int)brush.height, pixels);
                                                     pLandTexture.Apply();
                                                     Build = true;
                                                 }
                                                 else if (pState.StartsWith("Blur"))
                                                 {
-                                                    Rect half = UVsToCoords(u, mapRect, gBrushSize);
-                                                    Color[] done = new Color[(int)(half.width * half.height)];
-                                                    int nTo = 0;
-                                                    for (int j = 0; j < half.height; j++)
+                                                    Rect brush = UVsToCoords(u, mapRect, gBrushSize);
+                                                    Color[] pixels = new Color[(int)(brush.width * brush.height)];
+                                                    int index = 0;
+                                                    for (int j = 0; j < brush.height; j++)
                                                     {
-                                                        for (int i2 = 0; i2 < half.width; i2++)
+                                                        for (int i2 = 0; i2 < brush.width; i2++)
                                                         {
-                                                            done[nTo] = pLandTexture.GetPixel((int)(half.x + i2), (int)(half.y + j));
+                                                            pixels[index] = pLandTexture.GetPixel((int)(brush.x + i2), (int)(brush.y + j));
                                                             // Each pixel ends up halfway between its own value
                                                             // and the average of its neighbours.
-                                                            done[nTo].r = (done[nTo].r * 0.5f) + (GetBlurColour(new Vector2((int)(half.x + i2), (int)(half.y + j)), pLandTexture).r * 0.5f);
-                                                            nTo++;
+                                                            pixels[index].r = (pixels[index].r * 0.5f) + (GetBlurColour(new Vector2((int)(brush.x + i2), (int)(brush.y + j)), pLandTexture).r * 0.5f);
+                                                            index++;
                                                         }
                                                     }
-                                                    pLandTexture.SetPixels((int)half.x, (int)half.y, (int)half.width, (int)half.height, done);
+                                                    pLandTexture.SetPixels((int)brush.x, (int)brush.y, (int)brush.width, (int)brush.height, pixels);
                                                     pLandTexture.Apply();
                                                     Build = true;
                                                 }
@@ -241,10 +241,8 @@ public class EditLandScript : BuildLandScript
                                                 {
                                                     // Grab samples a single pixel, then switches to
                                                     // Height painting with that value.
-                                                    Rect half = UVsToCoords(u, mapRect, 0);
-                                                    Color[] grab = new Color[1];
-                                                    grab[0] = pLandTexture.GetPixel((int)half.x, (int)half.y);
-                                                    gBrushHeight = grab[0].r;
+                                                    Rect brush = UVsToCoords(u, mapRect, 0);
+                                                    gBrushHeight = pLandTexture.GetPixel((int)brush.x, (int)brush.y).r;
                                                     pState = "Height";
                                                 }
                                             }
