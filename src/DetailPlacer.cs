@@ -146,16 +146,16 @@ public class DetailPlacer : MonoBehaviour {
         if (crash.collider == null) {
             return;
         }
-        Vector3 nPos = crash.point;
-        if ((nPos - pOldPos).magnitude <= pMinDrag) {
+        Vector3 pos = crash.point;
+        if ((pos - pOldPos).magnitude <= pMinDrag) {
             return;
         }
-        pOldPos = nPos;
+        pOldPos = pos;
         GameObject go;
         float ranScale;
         // Random yaw only, so scenery stays upright.
         Quaternion ranRot = Quaternion.Euler(new Vector3(0f, Random.Range(0, 360), 0));
-        go = Instantiate(pDetails[pPrefab], nPos, ranRot) as GameObject;
+        go = Instantiate(pDetails[pPrefab], pos, ranRot) as GameObject;
         // The name holds the prefab index, which SaveToString writes out and BuildFromString
         // parses back with int.Parse.
         go.name = string.Empty + pPrefab;
@@ -178,15 +178,15 @@ public class DetailPlacer : MonoBehaviour {
         if (crash.collider == null) {
             return;
         }
-        Vector3 nPos = crash.point;
-        if ((nPos - pOldPos).magnitude <= 1f) {
+        Vector3 pos = crash.point;
+        if ((pos - pOldPos).magnitude <= 1f) {
             return;
         }
-        pOldPos = nPos;
+        pOldPos = pos;
         DetailScript closest = null;
         DetailScript[] ds = (DetailScript[])GameObject.FindObjectsOfType(typeof(DetailScript));
         foreach (DetailScript d in ds) {
-            Vector3 diff = d.transform.position - nPos;
+            Vector3 diff = d.transform.position - pos;
             diff.y = 0;
             if (diff.magnitude < hitDist) {
                 hitDist = diff.magnitude;
@@ -205,21 +205,21 @@ public class DetailPlacer : MonoBehaviour {
     /// </summary>
     void SaveToString() {
         DetailScript[] ds = (DetailScript[])GameObject.FindObjectsOfType(typeof(DetailScript));
-        string t = string.Empty;
+        string data = string.Empty;
         var ci = new CultureInfo("en-US");
         for (int i = 0; i < ds.Length; i++) {
             GameObject go = ds[i].gameObject;
-            Vector3 nPos = GameScript.GetOffsetPos(go.transform.position, new Vector3(0, 0, 0));
+            Vector3 pos = GameScript.GetOffsetPos(go.transform.position, new Vector3(0, 0, 0));
             Vector3 ang = go.transform.rotation.eulerAngles;
             Vector3 scale = go.transform.localScale;
-            t += go.name + ";" + nPos.x.ToString(ci) + "," + nPos.y.ToString(ci) + "," + nPos.z.ToString(ci) + ";"
+            data += go.name + ";" + pos.x.ToString(ci) + "," + pos.y.ToString(ci) + "," + pos.z.ToString(ci) + ";"
               + ((int)ang.x).ToString() + "," + ((int)ang.y).ToString() + "," + ((int)ang.z).ToString() + ";"
               + scale.x.ToString(ci) + "," + scale.y.ToString(ci) + "," + scale.z.ToString(ci) + ":";
         }
         Debug.Log("saving");
         // This overwrites the previous save under the same name, and an empty scene saves an empty
         // string.
-        PlayerPrefs.SetString("LifDetails_" + pSaveName, t);
+        PlayerPrefs.SetString("LifDetails_" + pSaveName, data);
     }
 
     void DeleteAll() {
@@ -235,27 +235,27 @@ public class DetailPlacer : MonoBehaviour {
             Debug.Log("No Data found");
             return;
         }
-        string t = PlayerPrefs.GetString("LifDetails_" + pSaveName);
+        string data = PlayerPrefs.GetString("LifDetails_" + pSaveName);
         DeleteAll();
-        string[] deets = t.Split(':');
+        string[] records = data.Split(':');
         // The trailing colon leaves an empty last element, which is skipped by stopping one short.
-        for (int i = 0; i < deets.Length - 1; i++) {
-            string[] nums = deets[i].Split(';');
+        for (int i = 0; i < records.Length - 1; i++) {
+            string[] nums = records[i].Split(';');
             int ind = int.Parse(nums[0]);
             // Records whose index has no prefab in pDetails are skipped.
             if (pDetails.Length > ind) {
-                GameObject r = pDetails[ind];
+                GameObject prefab = pDetails[ind];
                 Vector3 pos = GameScript.GetOffsetPos(VecFromString(nums[1]), new Vector3(0, 0, 0));
-                Vector3 sca = VecFromString(nums[3]);
+                Vector3 scale = VecFromString(nums[3]);
                 Vector3 ang = VecFromString(nums[2]);
                 RaycastHit crash;
                 Physics.Raycast(pos + new Vector3(0, 100, 0), new Vector3(0, -1, 0), out crash, 2000);
                 if (crash.collider != null) {
                     pos = crash.point;
                 }
-                GameObject go = Instantiate(r, pos, Quaternion.Euler(ang)) as GameObject;
+                GameObject go = Instantiate(prefab, pos, Quaternion.Euler(ang)) as GameObject;
                 go.name = string.Empty + ind;
-                go.transform.localScale = sca;
+                go.transform.localScale = scale;
                 go.transform.parent = transform;
             }
         }
@@ -272,17 +272,17 @@ public class DetailPlacer : MonoBehaviour {
             return;
         }
         DeleteAll();
-        string t = PlayerPrefs.GetString("LifDetails_" + pSaveName);
-        string[] deets = t.Split(':');
-        for (int i = 0; i < deets.Length - 1; i++) {
+        string data = PlayerPrefs.GetString("LifDetails_" + pSaveName);
+        string[] records = data.Split(':');
+        for (int i = 0; i < records.Length - 1; i++) {
             if ((i % 2) > 0) {
-                string[] nums = deets[i].Split(';');
+                string[] nums = records[i].Split(';');
                 int ind = int.Parse(nums[0]);
                 if (pDetails.Length > ind) {
-                    GameObject r = pDetails[ind];
+                    GameObject prefab = pDetails[ind];
                     Vector3 pos = GameScript.GetOffsetPos(VecFromString(nums[1]), new Vector3(0, 0, 0));
                     Vector3 ang = VecFromString(nums[2]);
-                    GameObject go = Instantiate(r, pos, Quaternion.Euler(ang)) as GameObject;
+                    GameObject go = Instantiate(prefab, pos, Quaternion.Euler(ang)) as GameObject;
                     go.name = string.Empty + ind;
                     float ranScale = 1 + Random.Range(0f, 1f);
                     go.transform.localScale *= ranScale;
@@ -293,14 +293,14 @@ public class DetailPlacer : MonoBehaviour {
     }
 
     Transform GetParent(Vector3 nPos, Vector3 nDown) {
-        Transform nParent = null;
+        Transform parent = null;
         Ray ray = new Ray(nPos, nDown);
         RaycastHit crash;
         Physics.Raycast(ray, out crash);
         if (crash.collider != null) {
-            nParent = crash.transform;
+            parent = crash.transform;
         }
-        return nParent;
+        return parent;
     }
 
     /// <summary>
@@ -308,15 +308,15 @@ public class DetailPlacer : MonoBehaviour {
     /// text that is not a number.
     /// </summary>
     Vector3 VecFromString(string nString) {
-        string[] p = nString.Split(',');
+        string[] parts = nString.Split(',');
         var ci = new CultureInfo("en-US");
-        Vector3 nPos = new Vector3(0, 0, 0);
-        if (p.Length == 3) {
-            nPos.x = float.Parse(p[0], ci);
-            nPos.y = float.Parse(p[1], ci);
-            nPos.z = float.Parse(p[2], ci);
+        Vector3 vec = new Vector3(0, 0, 0);
+        if (parts.Length == 3) {
+            vec.x = float.Parse(parts[0], ci);
+            vec.y = float.Parse(parts[1], ci);
+            vec.z = float.Parse(parts[2], ci);
         }
-        return nPos;
+        return vec;
     }
 
 }
