@@ -34,8 +34,8 @@ public class DropScript : MonoBehaviour
 
     void Update()
     {
-        float f = Time.deltaTime;
-        pTimer -= f;
+        float vFrame = Time.deltaTime;
+        pTimer -= vFrame;
         if (pTimer <= 0)
         {
             Die();
@@ -43,26 +43,26 @@ public class DropScript : MonoBehaviour
         else
         {
             // colour fade
-            Color c = renderer.material.GetColor("_Color");
+            Color vColour = renderer.material.GetColor("_Color");
             // Alpha fades linearly from 1 to 0 over pMaxTime.
-            c.a = pTimer / pMaxTime;
-            renderer.material.SetColor("_Color", c);
+            vColour.a = pTimer / pMaxTime;
+            renderer.material.SetColor("_Color", vColour);
             // scale
-            Vector3 v = transform.localScale;
-            float g = f * pGrowthRate;
-            v += new Vector3(g, g, g);
-            transform.localScale = v;
+            Vector3 vScale = transform.localScale;
+            float vGrow = vFrame * pGrowthRate;
+            vScale += new Vector3(vGrow, vGrow, vGrow);
+            transform.localScale = vScale;
             // move
-            Vector3 a = transform.position;
-            a += pSpeed * f;
-            pSpeed -= new Vector3(0, pGravity * f, 0);
-            // Drag is applied pDrag times, giving a decay of (1-f)^pDrag. For example, at f=0.02
-            // with pDrag 3 the speed keeps about 94% per frame.
-            for (int r = 0; r < pDrag; r++)
+            Vector3 vPos = transform.position;
+            vPos += pSpeed * vFrame;
+            pSpeed -= new Vector3(0, pGravity * vFrame, 0);
+            // Drag is applied pDrag times, giving a decay of (1-vFrame)^pDrag. For example, at
+            // vFrame=0.02 with pDrag 3 the speed keeps about 94% per frame.
+            for (int i = 0; i < pDrag; i++)
             {
-                pSpeed *= (1 - f);
+                pSpeed *= (1 - vFrame);
             }
-            transform.position = a;
+            transform.position = vPos;
         }
     }
 
