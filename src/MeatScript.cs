@@ -88,8 +88,7 @@ public class MeatScript : MonoBehaviour {
 					m.pLives--;
 					m.pLifeTime = 60;
 					if (GameScript.gMultiPlayer) {
-						Hashtable huh = m.PrepareData();
-						MUSScript.SubmitMeat(huh);
+						MUSScript.SubmitMeat(m.PrepareData());
 					}
 					return true;
 				}
@@ -114,8 +113,7 @@ public class MeatScript : MonoBehaviour {
 	public static void SubmitAllMeats() {
 		gMeats = (MeatScript[])Object.FindObjectsOfType(typeof(MeatScript));
 		foreach (MeatScript m in gMeats) {
-			Hashtable huh = m.PrepareData();
-			MUSScript.SubmitMeat(huh);
+			MUSScript.SubmitMeat(m.PrepareData());
 		}
 	}
 
