@@ -55,34 +55,32 @@ public class GrassScript : DetailScript {
 	}
 
 	public static GrassScript FindNearest(string nType, Vector3 nPos) {
-		GrassScript nBest=null;
-		GrassScript nAltBest=null;
-		float nDist = GameScript.gMazWid;
-		float nAltDist = GameScript.gMazWid;
+		GrassScript vBest=null;
+		GrassScript vAltBest=null;
+		float vDist = GameScript.gMazWid;
+		float vAltDist = GameScript.gMazWid;
 		if (gGrasses!=null) {
-			int c=0;
 			foreach (GrassScript g in gGrasses) {
 				if (g.pCanEat && (nType==g.pSpecies)) {
 					float distance = (g.pPos-nPos).magnitude;
-					if (distance<nDist) {
-						nAltBest=nBest;
-						nAltDist=nDist;
-						nBest=g;
-						nDist=distance;
-					} else if (distance<nAltDist) {
-						nAltBest=g;
-						nAltDist=distance;
+					if (distance<vDist) {
+						vAltBest=vBest;
+						vAltDist=vDist;
+						vBest=g;
+						vDist=distance;
+					} else if (distance<vAltDist) {
+						vAltBest=g;
+						vAltDist=distance;
 					}
 				}
-				c++;
 			}
 		}
 		// Range(1,10) on ints gives 1 to 9. Values 6 to 9 are a 4-in-9 chance of returning the
 		// second-nearest grass. That grass can be null even when a nearest one was found.
 		if (Random.Range(1,10)>5) {
-			nBest = nAltBest;
+			vBest = vAltBest;
 		}
-		return nBest;
+		return vBest;
 	}
 
 	public static bool TestGrasses() {
@@ -112,6 +110,6 @@ public class GrassScript : DetailScript {
 	}
 
 	public static void Reset() {
-		gGrasses = (GrassScript[])(Object.FindObjectsOfType(typeof(GrassScript)));
+		gGrasses = (GrassScript[])Object.FindObjectsOfType(typeof(GrassScript));
 	}
 }
