@@ -58,9 +58,8 @@ public class DayScript : MonoBehaviour
 		{
 			// In multiplayer the clock is derived from server time in seconds, so all players
 			// share the same time of day.
-			long vQuickCount = MUSScript.GetServerTime() / 1000;
-			float vSets = vQuickCount % pSecs;
-			pTimer = vSets;
+			long vSeconds = MUSScript.GetServerTime() / 1000;
+			pTimer = vSeconds % pSecs;
 			if (pTimer < 0) 
 			{
 				// Modulo of a negative count stays negative, so it is shifted into 0 to 600.

@@ -27,7 +27,7 @@ public class NewDayScript : MonoBehaviour
 
 	private float pWind;
 	private float pIntensity;
-	private Transform gCam;
+	private Transform pCam;
 	private Quaternion pStartRotation;
 	private Light pLight;
 	
@@ -41,8 +41,7 @@ public class NewDayScript : MonoBehaviour
 			long vTime = MUSScript.GetServerTime()/1000;
 			// The remainder is seconds into the current day; dividing by pSecs makes it a fraction
 			// of the day.
-			float vLoll = vTime%pSecs;
-			gDayTime = vLoll/pSecs;
+			gDayTime = vTime%pSecs/pSecs;
 			if(gDayTime < 0)
 			{
 				gDayTime += 1;
@@ -52,7 +51,7 @@ public class NewDayScript : MonoBehaviour
 	
 	private void Init()
 	{
-		gCam = Camera.allCameras[0].transform;
+		pCam = Camera.allCameras[0].transform;
 		pSun = transform.FindChild("Sun");
 		pLight = pSun.gameObject.GetComponent<Light>();
 		pIntensity = 0.5f;
@@ -73,7 +72,7 @@ public class NewDayScript : MonoBehaviour
 		
 		pCloudMat.SetTextureOffset("_CloudMap", new Vector2(pWind, pWind/2));
 		
-		transform.position = gCam.position;
+		transform.position = pCam.position;
 	}
 	
 	/// <summary>
@@ -144,8 +143,8 @@ public class NewDayScript : MonoBehaviour
 			vLerp = (gDayTime - 0.5f)*20;
 			gFogColor = Color.Lerp(pSunSet.Fog, pNight.Fog, vLerp);
 			gCloudColor = Color.Lerp(pSunSet.Cloud, pNight.Cloud, vLerp);
-			gSunLight = (pNight.SunLight);
-			gSunOrbColor = (pNight.SunOrb);
+			gSunLight = pNight.SunLight;
+			gSunOrbColor = pNight.SunOrb;
 			pLight.intensity = pIntensity*Mathf.Lerp(0, 1, vLerp);
 		}
 		else if(gDayTime < 0.9f)
