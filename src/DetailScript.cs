@@ -38,19 +38,19 @@ public class DetailScript : MonoBehaviour
             pTimes --;
         }
         // distance from the camera
-        bool s = false;
+        bool vShow = false;
         // pDist is a squared distance, so the range is squared too; 200 becomes 40000.
         if (pDist < (gVisibleRange * gVisibleRange))
         {
-                s = true;
+                vShow = true;
         }
         // should I
-        if (pWas != s)
+        if (pWas != vShow)
         {
-         pRenderer.enabled = s;
-         pWas = s;
+         pRenderer.enabled = vShow;
+         pWas = vShow;
         }
-        return s;
+        return vShow;
     }
    
     protected void GetData()
@@ -99,16 +99,16 @@ public class DetailScript : MonoBehaviour
     public static void PinDetails()
     {
         DetailScript[] list = FindObjectsOfType(typeof(DetailScript)) as DetailScript[];
-        foreach (DetailScript r in list)
+        foreach (DetailScript vDetail in list)
         {
-            Vector3 p = r.transform.position + new Vector3(0, 1000, 0);
-            RaycastHit c;
-            Physics.Raycast(p, new Vector3(0, -1f, 0), out c, 2000);
-            if (c.collider != null)
+            Vector3 vPos = vDetail.transform.position + new Vector3(0, 1000, 0);
+            RaycastHit vHit;
+            Physics.Raycast(vPos, new Vector3(0, -1f, 0), out vHit, 2000);
+            if (vHit.collider != null)
             {
-                p = c.point;
-                r.transform.position = p;
-                r.transform.parent = c.collider.transform.parent;
+                vPos = vHit.point;
+                vDetail.transform.position = vPos;
+                vDetail.transform.parent = vHit.collider.transform.parent;
             }
         }
     }
@@ -116,11 +116,11 @@ public class DetailScript : MonoBehaviour
     public static void KillDetails()
     {
         DetailScript[] list = (DetailScript[])GameObject.FindObjectsOfType(typeof(DetailScript));
-        foreach (DetailScript r in list)
+        foreach (DetailScript vDetail in list)
         {
             // DestroyImmediate is used so that objects found later in the same frame, as in
             // BuildFromString, do not include the removed ones.
-            DestroyImmediate(r.gameObject);
+            DestroyImmediate(vDetail.gameObject);
         }
     }
 

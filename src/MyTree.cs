@@ -11,24 +11,24 @@ public class MyTree : MonoBehaviour {
 	}
 	
 	public static void PinTrees () {
-		MyTree[] pTrees = (MyTree[])FindObjectsOfType(typeof(MyTree));
+		MyTree[] vTrees = (MyTree[])FindObjectsOfType(typeof(MyTree));
 		
-		foreach (MyTree pTree in pTrees) {
-			Vector3 pFire = pTree.transform.position + new Vector3(0,1000,0);
-			RaycastHit pHit;
-			Physics.Raycast(pFire,new Vector3(0,-1,0),out pHit,2000);
-			if (pHit.collider != null) {
-				pFire = pHit.point;
-				pTree.transform.position = pFire;
-				pTree.transform.parent = pHit.collider.transform.parent;
+		foreach (MyTree vTree in vTrees) {
+			Vector3 vPos = vTree.transform.position + new Vector3(0,1000,0);
+			RaycastHit vHit;
+			Physics.Raycast(vPos,new Vector3(0,-1,0),out vHit,2000);
+			if (vHit.collider != null) {
+				vPos = vHit.point;
+				vTree.transform.position = vPos;
+				vTree.transform.parent = vHit.collider.transform.parent;
 			}
 		}
 	}
 	
 	public static void KillTrees () {
-		MyTree[] pTrees = (MyTree[])FindObjectsOfType(typeof(MyTree));
-		foreach (MyTree pTree in pTrees) {
-			DestroyImmediate((pTree.gameObject));
+		MyTree[] vTrees = (MyTree[])FindObjectsOfType(typeof(MyTree));
+		foreach (MyTree vTree in vTrees) {
+			DestroyImmediate(vTree.gameObject);
 		}
 	}
 }
