@@ -52,11 +52,11 @@ public class LandScript : MonoBehaviour {
 	/// This needs pMeshCollider to be set already.
 	/// </summary>
 	public void BuildOuterDummies() {
-		Vector3[] Put = new Vector3[]{Vector3.forward,-Vector3.forward,Vector3.right,-Vector3.right};
-		foreach (Vector3 p in Put) {
+		Vector3[] sides = new Vector3[]{Vector3.forward,-Vector3.forward,Vector3.right,-Vector3.right};
+		foreach (Vector3 side in sides) {
 			GameObject g = new GameObject();
 			g.transform.parent = transform;
-			g.transform.localPosition = p*GameScript.gMazWid;
+			g.transform.localPosition = side*GameScript.gMazWid;
 			MeshCollider mc = g.AddComponent<MeshCollider>();
 			mc.sharedMesh = pMeshCollider.sharedMesh;
 		}
@@ -160,18 +160,12 @@ public class LandScript : MonoBehaviour {
 		// Each grid cell becomes two triangles, which is six indices.
 		int[] triangles = new int[(pHeightSegs-1)*(pWidthSegs-1)*6];
 		int t=0;
-		bool flip=false;
 		for (int y=0;y<pHeightSegs-1;y++) {
 			for (int x=0;x<pWidthSegs-1;x++) {
 				int offset = y*pWidthSegs;
-				float y1,y2;
-				int e;
-				// The first two writes to triangles[t] are overwritten. They only pick out the
-				// diagonal corners whose height difference is compared.
-				triangles[t] = e=x+offset+pWidthSegs;
-				y1 = Mathf.Abs(vertices[x+offset+1].y-vertices[e].y);
-				triangles[t] = e=x+offset+pWidthSegs+1;
-				y2 = Mathf.Abs(vertices[x+offset].y-vertices[e].y);
+				// The height change along each diagonal of the cell.
+				float y1 = Mathf.Abs(vertices[x+offset+1].y-vertices[x+offset+pWidthSegs].y);
+				float y2 = Mathf.Abs(vertices[x+offset].y-vertices[x+offset+pWidthSegs+1].y);
 				// Splits the cell along whichever diagonal has the smaller height change.
 				if (y1<y2) {
 					triangles[t] = x+offset+1;t++;
@@ -188,7 +182,6 @@ public class LandScript : MonoBehaviour {
 					triangles[t] = x+offset+pWidthSegs+1;t++;
 					triangles[t] = x+offset;t++;
 				}
-				flip = !flip;
 			}
 		}
 		pMesh = new Mesh();
