@@ -52,7 +52,6 @@ public class ParticleScript : MonoBehaviour
 				// Billboards the particle toward the camera, then adds its fixed random spin
 				// around the view axis.
 				transform.rotation = GoodyScript.gCam.transform.rotation;
-				transform.Rotate(0, 0, 0);
 				transform.Rotate(new Vector3(0, 0, pRanRot), Space.Self);
 				Vector3 vScale = transform.localScale;
 				float vGrow = vFrame*pGrowthRate;
