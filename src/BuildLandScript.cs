@@ -96,7 +96,7 @@ public class BuildLandScript : MonoBehaviour
             }
         }
         // The whole landscape is lowered so that pSeaLevel lines up with height zero.
-        transform.position              += new Vector3(0f,0f - pSeaLevel,0f);
+        transform.position              += new Vector3(0f,-pSeaLevel,0f);
     }
 
     

@@ -31,9 +31,9 @@ public class HackNum
 	}
 
 	public bool CheckNum() {
-		float nAlt = pOffset+pFloat;
-		float nInv = pOffset-pFloat;
-		if (nAlt==pAlt && nInv==pInv) {
+		float vAlt = pOffset+pFloat;
+		float vInv = pOffset-pFloat;
+		if (vAlt==pAlt && vInv==pInv) {
 			return true;
 		} else {
 			CatchCheat();
