@@ -10,27 +10,27 @@ public class FreeCameraScript : GoodyScript
 
     protected override void Steer()
     {
-        Vector3 nNewD = new Vector3(0f, 0f, 0f);
+        Vector3 vTurn = new Vector3(0f, 0f, 0f);
         bool kUp = Input.GetKey(KeyCode.Q);
         bool kDown = Input.GetKey(KeyCode.Z);
         if (gTurnLeft)
         {
-            nNewD.y = -1 * 90;
+            vTurn.y = -90;
         }
         else if (gTurnRight)
         {
-            nNewD.y = 1 * 90;
+            vTurn.y = 90;
         }
         if (kUp)
         {
-            nNewD.x = -90;
+            vTurn.x = -90;
         }
         else if (kDown)
         {
-            nNewD.x = 90;
+            vTurn.x = 90;
         }
         // Turns run at 90 degrees per second, scaled by gFrame.
-        gRot += nNewD * gFrame;
+        gRot += vTurn * gFrame;
         transform.rotation = Quaternion.Euler(gRot);
     }
 
@@ -41,42 +41,42 @@ public class FreeCameraScript : GoodyScript
 
     protected override void Move()
     {
-        Vector3 nNewV = new Vector3(0f, 0f, 0f);
-        bool kW = Input.GetKey(KeyCode.UpArrow);
-        bool kS = Input.GetKey(KeyCode.DownArrow);
-        bool kA = Input.GetKey(KeyCode.W);
-        bool kD = Input.GetKey(KeyCode.S);
+        Vector3 vMove = new Vector3(0f, 0f, 0f);
+        bool kFwd = Input.GetKey(KeyCode.UpArrow);
+        bool kBack = Input.GetKey(KeyCode.DownArrow);
+        bool kUp = Input.GetKey(KeyCode.W);
+        bool kDown = Input.GetKey(KeyCode.S);
         // Speed is 15 units per second, or 30 while Right Control is held.
         int speed = 15;
         if (Input.GetKey(KeyCode.RightControl))
         {
             speed *= 2;
         }
-        if (kW)
+        if (kFwd)
         {
-            nNewV += pTrans.forward * speed;
+            vMove += pTrans.forward * speed;
         }
-        else if (kS)
+        else if (kBack)
         {
-            nNewV -= pTrans.forward * speed;
+            vMove -= pTrans.forward * speed;
         }
-        if (kA)
+        if (kUp)
         {
-            nNewV += pTrans.up * speed;
+            vMove += pTrans.up * speed;
         }
-        else if (kD)
+        else if (kDown)
         {
-            nNewV -= pTrans.up * speed;
+            vMove -= pTrans.up * speed;
         }
         if (gRight)
         {
-            nNewV += pTrans.right * speed;
+            vMove += pTrans.right * speed;
         }
         else if (gLeft)
         {
-            nNewV -= pTrans.right * speed;
+            vMove -= pTrans.right * speed;
         }
-        transform.position += nNewV * gFrame;
+        transform.position += vMove * gFrame;
         if (Input.GetKey(KeyCode.Space))
         {
             // Activates pDeleteme at the camera position and destroys this camera object.
